@@ -1,0 +1,118 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace ZallaTro;
+
+/// <summary>
+/// Swaps shaders whose names contain "Brivovel" on loaded renderers for the game's own shader with
+/// the mapped name.
+/// </summary>
+public class ShaderReplacment
+{
+    public string[] shaderlist = new[]
+    {
+        "Custom/AlphaParticle", "Custom/Blob", "Custom/Bonemass", "Custom/Clouds", "Custom/Creature",
+        "Custom/Decal", "Custom/Distortion", "Custom/Flow", "Custom/FlowOpaque", "Custom/Grass",
+        "Custom/GuiScroll", "Custom/Heightmap", "Custom/icon", "Custom/InteriorSide", "Custom/LitGui",
+        "Custom/LitParticles", "Custom/mapshader", "Custom/ParticleDecal", "Custom/Piece", "Custom/Player", "Custom/Rug",
+        "Custom/ShadowBlob", "Custom/SkyboxProcedural", "Custom/SkyObject", "Custom/StaticRock", "Custom/Tar",
+        "Custom/Trilinearmap", "Custom/UI/BGBlur", "Custom/Vegetation", "Custom/Water", "Custom/WaterBottom", "Custom/WaterMask",
+        "Custom/Yggdrasil", "Custom/Yggdrasil/root", "Hidden/BlitCopyHDRTonemap", "Hidden/Dof/DepthOfFieldHdr",
+        "Hidden/Dof/DX11Dof", "Hidden/Internal-Loading", "Hidden/Internal-UIRDefaultWorld", "Hidden/SimpleClear",
+        "Hidden/SunShaftsComposite", "Lux Lit Particles/ Bumped", "Lux Lit Particles/ Tess Bumped", "Particles/Standard Surface2",
+        "Particles/Standard Unlit2", "Standard TwoSided", "ToonDeferredShading2017", "Unlit/DepthWrite", "Unlit/Lighting"
+    };
+
+    public List<Shader> shaders = new();
+
+    /// <summary>
+    /// Adds only the names Shader.Find resolves, so shaders can end up shorter than shaderlist.
+    /// Calling this twice adds duplicates.
+    /// </summary>
+    public void findShadersByName()
+    {
+        foreach (var n in shaderlist)
+        {
+            var s = Shader.Find(n);
+            if (s != null) shaders.Add(s);
+        }
+    }
+
+    public void ReplaceShadersInObject(GameObject gameObject)
+    {
+        // Nothing is swapped on a dedicated server.
+        if (new ZNet().IsDedicated()) return;
+
+        if (gameObject == null) return;
+        var renderers = gameObject.GetComponentsInChildren<Renderer>();
+        if (renderers == null || renderers.Length <= 0) return;
+
+        foreach (var tmp in renderers)
+        {
+            // These are shared material assets, so a swap here changes every object that uses the
+            // same material.
+            var sharedMaterials = tmp.sharedMaterials;
+            if (sharedMaterials == null || sharedMaterials.Length <= 0) continue;
+
+            fixMaterial(sharedMaterials);
+        }
+    }
+
+    private void fixMaterial(Material[] shared)
+    {
+        foreach (var material in shared)
+        {
+            if (material == null) continue;
+            var shader = material.shader;
+            if (shader == null) continue;
+            var sname = shader.name;
+            if (sname == "Standard") continue;
+            // Only shader names containing "Brivovel" are remapped. "Standard" is skipped before
+            // the check.
+            if (sname.Contains("Brivovel")) setProperValue(material, sname);
+        }
+    }
+
+    private void setProperValue(Material material, string shaderName)
+    {
+        //Takin Brivovel remove Brivovel
+        var temp = shaderName.Replace("Brivovel", "Custom");
+        // Example: "Brivovel/Piece" becomes "Custom/Piece", which checkNaming leaves unchanged.
+        temp = checkNaming(temp);
+
+        // If no shader has the mapped name, the material keeps its old shader and only a warning
+        // is logged.
+        var shader = Shader.Find(temp);
+        if (shader == null)
+            Debug.LogWarning("Shader not found " + temp);
+        else
+            material.shader = shader;
+    }
+
+    /// <summary>
+    /// Each branch rebuilds uname from the unchanged name, so the last matching branch wins.
+    /// </summary>
+    private string checkNaming(string name)
+    {
+        var uname = name;
+        if (name.Contains("Bumped")) uname = name.Replace("Custom", "Lux Lit Particles");
+        if (name.Contains("Tess Bumped")) uname = name.Replace("Custom", "Lux Lit Particles");
+        // Example: "Custom/Standard Surface2" becomes "Particles/Standard Surface".
+        if (name.Contains("Standard Surface"))
+        {
+            uname = name.Replace("Custom", "Particles");
+            uname = uname.Replace("Standard Surface2", "Standard Surface");
+        }
+
+        if (name.Contains("Standard Unlit"))
+        {
+            uname = name.Replace("Custom", "Particles");
+            uname = uname.Replace("Standard Unlit", "Standard Unlit2");
+            // Example: "Custom/Standard Unlit2" first becomes "Particles/Standard Unlit22", and
+            // this line folds it back to "Particles/Standard Unlit2".
+            uname = uname.Replace("Standard Unlit22", "Standard Unlit2");
+        }
+
+        return uname;
+    }
+}
