@@ -150,7 +150,7 @@ namespace LorvoRa
 
         private void OnDestroy()
         {
-            harmony.UnpatchSelf();
+            harmony.UnpatchAll(harmony.Id);
         }
 
         [HarmonyPatch(typeof(Game), "RequestRespawn")]

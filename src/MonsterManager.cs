@@ -63,6 +63,10 @@ namespace LorvoRa
                 {
                     changeResistanceForException(component);
                 }
+                if (monsterEditNames.Contains(g.name))
+                {
+                    setupHumanoidExtended(g);
+                }
             }
             // Drop and health edits run once, after the resistance pass, and only search the
             // MonsterAI-filtered list.

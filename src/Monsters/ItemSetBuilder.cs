@@ -134,7 +134,7 @@ namespace LorvoRa.Monsters
                     itemSets.Add(CreateSet("Cultist", monster.name));
                     itemSets.Add(CreateSet("Cryomancer", monster.name));
 
-                    VariantTypeCheck.itemSetsDraugrRanged = itemSets;
+                    VariantTypeCheck.itemSetsDraugrRanged.AddRange(itemSets);
 
                     break;
                 case "Draugr_Elite":
