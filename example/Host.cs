@@ -131,6 +131,7 @@ namespace LorvoRa.Example
             var drop = item.AddComponent<ItemDrop>();
             drop.m_itemData.m_shared.m_name = "$item_" + name.ToLower();
             drop.m_itemData.m_shared.m_itemType = type;
+            drop.m_itemData.m_shared.m_maxStackSize = type == ItemDrop.ItemData.ItemType.Material ? 50 : 1;
             return item;
         }
 
