@@ -135,7 +135,7 @@ namespace LorvoRa.Example
             return item;
         }
 
-        private static Humanoid Monster(string name, string displayName, Character.Faction faction, float health, bool hands = false)
+        private static Humanoid Monster(string name, string displayName, Character.Faction faction, float health, bool hands = false, bool equipped = true)
         {
             var monster = Vanilla(name);
             monster.layer = LayerMask.NameToLayer("character");
@@ -145,7 +145,7 @@ namespace LorvoRa.Example
             humanoid.m_faction = faction;
             humanoid.m_health = health;
             monster.AddComponent<MonsterAI>();
-            var visEquipment = monster.AddComponent<VisEquipment>();
+            var visEquipment = equipped ? monster.AddComponent<VisEquipment>() : null;
             var visual = Child("Visual", monster.transform);
             humanoid.m_animator = visual.AddComponent<Animator>();
             visual.AddComponent<SkinnedMeshRenderer>();
@@ -207,7 +207,7 @@ namespace LorvoRa.Example
             deathsquito.AddComponent<MonsterAI>();
             Child("Visual", deathsquito.transform).AddComponent<SkinnedMeshRenderer>();
 
-            var surtling = Monster("Surtling", "Surtling", Character.Faction.Demon, 20f);
+            var surtling = Monster("Surtling", "Surtling", Character.Faction.Demon, 20f, equipped: false);
             var hips = Child("mixamorig:Hips", surtling.transform.Find("Visual"));
             Child("mixamorig:RightHand", hips.transform);
             Child("mixamorig:LeftHand", hips.transform);

@@ -102,11 +102,6 @@ namespace UnityEngine
             invocations.Add(new Invocation { target = target, method = method, due = Time.time + delay, rate = rate });
         }
 
-        internal static void Unschedule(MonoBehaviour target)
-        {
-            invocations.RemoveAll(i => ReferenceEquals(i.target, target));
-        }
-
         /// <summary>
         /// Runs each due invocation in time order; one whose component was destroyed is dropped.
         /// </summary>

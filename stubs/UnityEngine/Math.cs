@@ -86,18 +86,6 @@ namespace UnityEngine
             return new Quaternion(-q.x, -q.y, -q.z, q.w);
         }
 
-        public static Quaternion Euler(float x, float y, float z)
-        {
-            return AngleAxis(y, Vector3.up) * AngleAxis(x, new Vector3(1f, 0f, 0f)) * AngleAxis(z, Vector3.forward);
-        }
-
-        public static Quaternion AngleAxis(float angle, Vector3 axis)
-        {
-            var half = angle * Mathf.Deg2Rad * 0.5f;
-            var n = axis.normalized * (float)Math.Sin(half);
-            return new Quaternion(n.x, n.y, n.z, (float)Math.Cos(half));
-        }
-
         /// <summary>
         /// The rotation that turns the forward axis to the given direction, keeping up above it.
         /// </summary>
@@ -186,8 +174,6 @@ namespace UnityEngine
 
     public static class Mathf
     {
-        public const float Deg2Rad = (float)(Math.PI / 180.0);
-
         public static int Clamp(int value, int min, int max) => value < min ? min : value > max ? max : value;
         public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
         public static int Max(int a, int b) => a > b ? a : b;

@@ -234,16 +234,6 @@ namespace UnityEngine
         {
             Engine.Schedule(this, methodName, time, repeatRate);
         }
-
-        public void Invoke(string methodName, float time)
-        {
-            Engine.Schedule(this, methodName, time, 0f);
-        }
-
-        public void CancelInvoke()
-        {
-            Engine.Unschedule(this);
-        }
     }
 
     public sealed class GameObject : Object
@@ -453,13 +443,6 @@ namespace UnityEngine
         }
 
         public Transform root => parentTransform == null ? this : parentTransform.root;
-
-        public int childCount => children.Count;
-
-        public Transform GetChild(int index)
-        {
-            return children[index];
-        }
 
         public void SetParent(Transform newParent)
         {

@@ -263,11 +263,6 @@ public class Humanoid : Character
     public EffectList m_dropEffects = new EffectList();
     public EffectList m_perfectBlockEffect = new EffectList();
     public EffectList m_pickupEffects = new EffectList();
-
-    protected override void Awake()
-    {
-        base.Awake();
-    }
 }
 
 public class Player : Humanoid
@@ -278,12 +273,6 @@ public class Player : Humanoid
     /// The last message shown to this player.
     /// </summary>
     public string m_lastMessage;
-    public MessageHud.MessageType m_lastMessageType;
-
-    protected override void Awake()
-    {
-        base.Awake();
-    }
 
     public override bool IsPlayer()
     {
@@ -297,7 +286,6 @@ public class Player : Humanoid
 
     public void Message(MessageHud.MessageType type, string msg)
     {
-        m_lastMessageType = type;
         m_lastMessage = msg;
     }
 

@@ -92,11 +92,6 @@ public class ZNetView : MonoBehaviour
         return IsValid() && m_zdo.IsOwner();
     }
 
-    public void Register(string name, Action<long> f)
-    {
-        Functions()[name] = (sender, args) => f(sender);
-    }
-
     public void Register<T>(string name, Action<long, T> f)
     {
         Functions()[name] = (sender, args) => f(sender, Argument<T>(args, 0));
