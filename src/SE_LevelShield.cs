@@ -41,7 +41,7 @@ public class SE_LevelShield : StatusEffect
 	}
 	private void CharacterType()
 	{
-		string currentName = m_character.gameObject.name;
+		string currentName = m_character.gameObject.name.Replace("(Clone)", "");
 		// Names not listed keep bonusShield at 10.
 		switch (currentName)
 		{

@@ -29,7 +29,7 @@ namespace LorvoRa.Tests
             var hit = Hit(slash: 30f, attacker: Make<Humanoid>("Draugr"));
             hit.m_pushForce = 10f;
 
-            WithCertainWounds(() => target.Damage(hit));
+            WithWoundChance(100, () => target.Damage(hit));
 
             Assert.Equal(40f, target.GetHealth());
             Assert.Equal(15f, hit.m_pushForce);
@@ -43,7 +43,7 @@ namespace LorvoRa.Tests
         [InlineData("Draugr_Variant_Reaper", 10f, 0f, 0f, 10f, 10f)]
         public void EachAttackerTypeAddsItsElementAndOnlyPlainOnesAreMultiplied(string attacker, float slash, float fire, float poison, float spirit, float push)
         {
-            var target = SpawnPlayer();
+            var target = Make<Humanoid>("Target");
             var hit = Hit(slash: 10f, attacker: Make<Humanoid>(attacker));
             hit.m_pushForce = 10f;
 
@@ -63,7 +63,7 @@ namespace LorvoRa.Tests
             var attacker = Make<Player>("Draugr");
             var target = SpawnPlayer();
 
-            WithCertainWounds(() =>
+            WithWoundChance(100, () =>
             {
                 target.Damage(Hit(slash: 30f, attacker: attacker));
                 Assert.Equal("", Effects(target));
@@ -84,7 +84,7 @@ namespace LorvoRa.Tests
         {
             var target = SpawnPlayer();
 
-            WithCertainWounds(() => target.Damage(Hit(blunt, pierce, slash)));
+            WithWoundChance(100, () => target.Damage(Hit(blunt, pierce, slash)));
 
             Assert.Equal(wounds, Effects(target));
         }
@@ -111,7 +111,7 @@ namespace LorvoRa.Tests
                 Object.Destroy(attacker.gameObject);
             }
 
-            WithCertainWounds(() => target.Damage(hit));
+            WithWoundChance(100, () => target.Damage(hit));
 
             Assert.Equal("", Effects(target));
         }
@@ -119,38 +119,28 @@ namespace LorvoRa.Tests
         [Fact]
         public void WoundsWeakenTheirTypesAndTheLevelShieldTakesTheHit()
         {
-            var draugr = Make<Humanoid>("Draugr", 2);
-            foreach (var name in new[] { "Bleeding", "Pierced", "Crushed", "SE_LevelShield" })
+            var draugr = Spawn("Draugr", 2);
+            var lost = new List<float>();
+            void HitAndCount(HitData hit)
             {
-                draugr.GetSEMan().AddStatusEffect(Effect(name));
+                var before = draugr.GetHealth();
+                draugr.Damage(hit);
+                lost.Add(before - draugr.GetHealth());
             }
 
-            var mods = new HitData.DamageModifiers();
-            draugr.GetSEMan().ModifyDamageMods(ref mods);
-            draugr.Damage(Hit(slash: 50f));
-
-            Assert.Equal(HitData.DamageModifier.Weak, mods.m_slash);
-            Assert.Equal(HitData.DamageModifier.Weak, mods.m_pierce);
-            Assert.Equal(HitData.DamageModifier.Weak, mods.m_blunt);
-            Assert.Equal(draugr.GetMaxHealth(), draugr.GetHealth());
-        }
-
-        [Theory]
-        [InlineData("Bleeding", HitData.DamageType.Slash)]
-        [InlineData("Pierced", HitData.DamageType.Pierce)]
-        [InlineData("Crushed", HitData.DamageType.Blunt)]
-        public void AWoundMakesOnlyItsOwnTypeWeak(string wound, HitData.DamageType type)
-        {
-            var character = Make<Humanoid>("Skeleton");
-            character.GetSEMan().AddStatusEffect(Effect(wound));
-            var mods = new HitData.DamageModifiers();
-
-            character.GetSEMan().ModifyDamageMods(ref mods);
-
-            foreach (var other in new[] { HitData.DamageType.Blunt, HitData.DamageType.Slash, HitData.DamageType.Pierce })
+            WithWoundChance(-1, () =>
             {
-                Assert.Equal(other == type ? HitData.DamageModifier.Weak : HitData.DamageModifier.Normal, mods.GetModifier(other));
-            }
+                HitAndCount(Hit(4f, 4f, 4f));
+                draugr.GetSEMan().AddStatusEffect(Effect("Bleeding"));
+                HitAndCount(Hit(4f, 4f, 4f));
+                draugr.GetSEMan().AddStatusEffect(Effect("Pierced"));
+                draugr.GetSEMan().AddStatusEffect(Effect("Crushed"));
+                HitAndCount(Hit(4f, 4f, 4f));
+                draugr.GetSEMan().AddStatusEffect(Effect("SE_LevelShield"));
+                HitAndCount(Hit(slash: 50f));
+            });
+
+            Assert.Equal(new[] { 12f, 14f, 18f, 0f }, lost);
         }
 
         [Theory]
@@ -184,27 +174,29 @@ namespace LorvoRa.Tests
             Assert.Equal(61f, bandages.m_time);
         }
 
-        [Fact]
-        public void ALevelTwoDraugrsShieldHoldsSeventyDamageAndBreaksAboveIt()
+        [Theory]
+        [InlineData("Draugr", 2, 70f)]
+        [InlineData("Draugr_Elite", 3, 120f)]
+        public void ASpawnedMonstersShieldHoldsLevelTimesItsTypeBonusPlusBaseAndBreaksAboveIt(string name, int level, float absorb)
         {
-            var draugr = Make<Humanoid>("Draugr", 2);
-            draugr.GetSEMan().AddStatusEffect(Effect("SE_LevelShield"));
+            var monster = Spawn(name, level);
+            monster.GetSEMan().AddStatusEffect(Effect("SE_LevelShield"));
             Clear(BreakEffect);
 
-            draugr.Damage(Hit(slash: 40f));
-            draugr.Damage(Hit(blunt: 30f));
-            draugr.GetSEMan().Update(0.1f);
-            Assert.True(draugr.GetSEMan().HaveStatusEffect("SE_LevelShield"));
+            monster.Damage(Hit(slash: absorb - 30f));
+            monster.Damage(Hit(blunt: 30f));
+            monster.GetSEMan().Update(0.1f);
+            Assert.True(monster.GetSEMan().HaveStatusEffect("SE_LevelShield"));
             Assert.Null(GameObject.Find(BreakEffect));
 
-            draugr.Damage(Hit(pierce: 1f));
-            draugr.GetSEMan().Update(0.1f);
-            Assert.False(draugr.GetSEMan().HaveStatusEffect("SE_LevelShield"));
+            monster.Damage(Hit(pierce: 1f));
+            monster.GetSEMan().Update(0.1f);
+            Assert.False(monster.GetSEMan().HaveStatusEffect("SE_LevelShield"));
             Assert.NotNull(GameObject.Find(BreakEffect));
-            Assert.Equal(draugr.GetMaxHealth(), draugr.GetHealth());
+            Assert.Equal(monster.GetMaxHealth(), monster.GetHealth());
 
-            draugr.Damage(Hit(slash: 4f));
-            Assert.Equal(draugr.GetMaxHealth() - 4f, draugr.GetHealth());
+            monster.Damage(Hit(slash: 4f));
+            Assert.Equal(monster.GetMaxHealth() - 4f, monster.GetHealth());
         }
 
         [Fact]
@@ -297,9 +289,16 @@ namespace LorvoRa.Tests
 
         private Player SpawnPlayer()
         {
-            var player = Host.Spawn("Player", Vector3.zero);
-            made.Add(player);
-            return player.GetComponent<Player>();
+            return (Player)Spawn("Player", 1);
+        }
+
+        private Character Spawn(string name, int level)
+        {
+            var spawned = Host.Spawn(name, Vector3.zero);
+            made.Add(spawned);
+            var character = spawned.GetComponent<Character>();
+            character.SetLevel(level);
+            return character;
         }
 
         private static HitData Hit(float blunt = 0f, float pierce = 0f, float slash = 0f, Character attacker = null)
@@ -326,11 +325,11 @@ namespace LorvoRa.Tests
             return bandages;
         }
 
-        private static void WithCertainWounds(Action action)
+        private static void WithWoundChance(int chance, Action action)
         {
-            Launch.RPC_DamagePatch.chanceForBlunt = 100;
-            Launch.RPC_DamagePatch.chanceForPierce = 100;
-            Launch.RPC_DamagePatch.chanceForSLash = 100;
+            Launch.RPC_DamagePatch.chanceForBlunt = chance;
+            Launch.RPC_DamagePatch.chanceForPierce = chance;
+            Launch.RPC_DamagePatch.chanceForSLash = chance;
             try
             {
                 action();

@@ -132,6 +132,11 @@ namespace LorvoRa.Tests
             Assert.Equal(HitData.DamageModifier.VeryResistant, Spirit("Serpent"));
             Assert.Equal(HitData.DamageModifier.VeryResistant, Spirit("Wolf"));
             Assert.Equal(HitData.DamageModifier.Normal, Spirit("Goblin"));
+
+            var skeleton = Host.Spawn("Skeleton", new Vector3(60f, 0f, 0f)).GetComponent<Character>();
+            skeleton.Damage(new HitData { m_damage = { m_spirit = 10f } });
+            Assert.Equal(skeleton.GetMaxHealth() - 15f, skeleton.GetHealth());
+            Object.Destroy(skeleton.gameObject);
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 // Stand-in for the game's own code (assembly_valheim): the creatures - Character, Humanoid and
 // Player, the player's Inventory and Skills - with only the members the mod and its host use.
-// A hit goes through the "RPC_Damage" RPC; the status effects see it before health is taken.
+// A hit goes through the "RPC_Damage" RPC; the character's damage modifiers scale it and the
+// status effects see it before health is taken.
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
@@ -225,8 +226,12 @@ public class Character : MonoBehaviour
             return;
         }
 
-        // The status effects see the hit first, so a shield can absorb it.
-        m_seman?.OnDamaged(hit, hit.GetAttacker());
+        // The modifiers, as the status effects leave them, scale the hit; then the status effects
+        // see it, so a shield can absorb it.
+        var modifiers = m_damageModifiers;
+        m_seman.ModifyDamageMods(ref modifiers);
+        hit.ApplyModifiers(modifiers);
+        m_seman.OnDamaged(hit, hit.GetAttacker());
 
         m_currentHealth -= hit.GetTotalDamage();
         if (m_currentHealth <= 0f)

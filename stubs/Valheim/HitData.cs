@@ -12,26 +12,15 @@ public class HitData
         Normal,
         Resistant,
         Weak,
-        Immune,
-        Ignore,
         VeryResistant,
         VeryWeak
     }
 
-    [Flags]
     public enum DamageType
     {
-        Damage = 1,
-        Blunt = 2,
-        Slash = 4,
-        Pierce = 8,
-        Chop = 16,
-        Pickaxe = 32,
-        Fire = 64,
-        Frost = 128,
-        Lightning = 256,
-        Poison = 512,
-        Spirit = 1024
+        Blunt,
+        Slash,
+        Pierce
     }
 
     [Serializable]
@@ -66,106 +55,27 @@ public class HitData
         public DamageModifier m_chop;
         public DamageModifier m_pickaxe;
         public DamageModifier m_fire;
-        public DamageModifier m_frost;
-        public DamageModifier m_lightning;
-        public DamageModifier m_poison;
         public DamageModifier m_spirit;
 
         /// <summary>
-        /// Sets each pair's damage type (every type named in its flags) to the pair's modifier.
+        /// Sets each pair's damage type to the pair's modifier.
         /// </summary>
         public void Apply(List<DamageModPair> pairs)
         {
-            if (pairs == null)
-            {
-                return;
-            }
-
             foreach (var pair in pairs)
             {
-                var type = pair.m_type;
-                var modifier = pair.m_modifier;
-                if ((type & DamageType.Blunt) != 0)
+                switch (pair.m_type)
                 {
-                    m_blunt = modifier;
+                    case DamageType.Blunt:
+                        m_blunt = pair.m_modifier;
+                        break;
+                    case DamageType.Slash:
+                        m_slash = pair.m_modifier;
+                        break;
+                    case DamageType.Pierce:
+                        m_pierce = pair.m_modifier;
+                        break;
                 }
-
-                if ((type & DamageType.Slash) != 0)
-                {
-                    m_slash = modifier;
-                }
-
-                if ((type & DamageType.Pierce) != 0)
-                {
-                    m_pierce = modifier;
-                }
-
-                if ((type & DamageType.Chop) != 0)
-                {
-                    m_chop = modifier;
-                }
-
-                if ((type & DamageType.Pickaxe) != 0)
-                {
-                    m_pickaxe = modifier;
-                }
-
-                if ((type & DamageType.Fire) != 0)
-                {
-                    m_fire = modifier;
-                }
-
-                if ((type & DamageType.Frost) != 0)
-                {
-                    m_frost = modifier;
-                }
-
-                if ((type & DamageType.Lightning) != 0)
-                {
-                    m_lightning = modifier;
-                }
-
-                if ((type & DamageType.Poison) != 0)
-                {
-                    m_poison = modifier;
-                }
-
-                if ((type & DamageType.Spirit) != 0)
-                {
-                    m_spirit = modifier;
-                }
-            }
-        }
-
-        /// <summary>
-        /// The modifier for one damage type; plain damage has none and is Normal.
-        /// </summary>
-        public DamageModifier GetModifier(DamageType type)
-        {
-            switch (type)
-            {
-                case DamageType.Blunt:
-                    return m_blunt;
-                case DamageType.Slash:
-                    return m_slash;
-                case DamageType.Pierce:
-                    return m_pierce;
-                case DamageType.Chop:
-                    return m_chop;
-                case DamageType.Pickaxe:
-                    return m_pickaxe;
-                case DamageType.Fire:
-                    return m_fire;
-                case DamageType.Frost:
-                    return m_frost;
-                case DamageType.Lightning:
-                    return m_lightning;
-                case DamageType.Poison:
-                    return m_poison;
-                case DamageType.Spirit:
-                    return m_spirit;
-                default:
-                    return DamageModifier.Normal;
             }
         }
     }
@@ -206,6 +116,32 @@ public class HitData
         m_damage.m_lightning *= multiplier;
         m_damage.m_poison *= multiplier;
         m_damage.m_spirit *= multiplier;
+    }
+
+    /// <summary>
+    /// Scales each damage type that the modifiers hold by its modifier.
+    /// </summary>
+    public void ApplyModifiers(DamageModifiers modifiers)
+    {
+        m_damage.m_blunt *= Scale(modifiers.m_blunt);
+        m_damage.m_slash *= Scale(modifiers.m_slash);
+        m_damage.m_pierce *= Scale(modifiers.m_pierce);
+        m_damage.m_chop *= Scale(modifiers.m_chop);
+        m_damage.m_pickaxe *= Scale(modifiers.m_pickaxe);
+        m_damage.m_fire *= Scale(modifiers.m_fire);
+        m_damage.m_spirit *= Scale(modifiers.m_spirit);
+    }
+
+    private static float Scale(DamageModifier modifier)
+    {
+        return modifier switch
+        {
+            DamageModifier.Resistant => 0.5f,
+            DamageModifier.Weak => 1.5f,
+            DamageModifier.VeryResistant => 0.25f,
+            DamageModifier.VeryWeak => 2f,
+            _ => 1f
+        };
     }
 
     public void SetAttacker(Character attacker)
