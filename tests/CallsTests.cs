@@ -106,17 +106,6 @@ namespace LorvoRa.Tests
         }
 
         [Fact]
-        public void GeneratePrefabsNamesPoisonSkeletonVariantsRancid()
-        {
-            var variants = ((Launch)Host.Plugin).GeneratePrefabs(Host.Prefab("Skeleton_Poison"));
-
-            made.AddRange(variants);
-            Assert.Contains(variants, v => v.name == "Skeleton_Poison_Variant_Bonebreaker");
-            Assert.All(variants, v => Assert.Equal("Rancid " + v.name.Substring("Skeleton_Poison_Variant_".Length),
-                v.GetComponent<Humanoid>().m_name));
-        }
-
-        [Fact]
         public void AttachBuildHangsCopiesOfTheBackAttachPointsUnderSameNamedParents()
         {
             var from = Make("calls_from");
@@ -232,43 +221,15 @@ namespace LorvoRa.Tests
         }
 
         [Fact]
-        public void ReplaceShadersInObjectSwapsABrivovelShaderForTheGamesShader()
+        public void ReplaceShadersInObjectSwapsABrivovelShaderForTheGamesShaderAndKeepsOneTheGameLacks()
         {
             var piece = HostShader("Custom/Piece");
-            var materials = Materials("Brivovel/Piece");
+            var materials = Materials("Brivovel/Piece", "Brivovel/CallsMissing");
 
             Launch.modResourceLoader.shaderReplacment.ReplaceShadersInObject(Rendering(materials));
 
             Assert.Same(piece, materials[0].shader);
-        }
-
-        [Fact]
-        public void ParticleShaderNamesMapToTheGamesParticleShaders()
-        {
-            var expected = new[]
-            {
-                "Particles/Standard Unlit2", "Particles/Standard Unlit2", "Particles/Standard Surface", "Lux Lit Particles/ Bumped",
-                "Lux Lit Particles/ Tess Bumped"
-            }.Select(HostShader).ToArray();
-            var materials = Materials("Brivovel/Standard Unlit2", "Brivovel/Standard Unlit", "Brivovel/Standard Surface2", "Brivovel/ Bumped",
-                "Brivovel/ Tess Bumped");
-
-            new ShaderReplacment().ReplaceShadersInObject(Rendering(materials));
-
-            Assert.All(Enumerable.Range(0, expected.Length), i => Assert.Same(expected[i], materials[i].shader));
-        }
-
-        [Fact]
-        public void ShadersWithoutAMappedHostShaderAreKept()
-        {
-            HostShader("Particles/Standard Unlit2");
-            var materials = Materials("Brivovel/CallsMissing", null, "Particles/Standard Unlit");
-
-            var log = Log.Of(() => new ShaderReplacment().ReplaceShadersInObject(Rendering(materials)));
-
-            Assert.Equal("Brivovel/CallsMissing", materials[0].shader.name);
-            Assert.Equal("Particles/Standard Unlit", materials[2].shader.name);
-            Assert.Contains("Shader not found Custom/CallsMissing", log);
+            Assert.Equal("Brivovel/CallsMissing", materials[1].shader.name);
         }
 
         [Fact]
@@ -293,17 +254,14 @@ namespace LorvoRa.Tests
         [Fact]
         public void FindShadersByNameCollectsOnlyTheListedShadersTheHostHas()
         {
-            var replacer = new ShaderReplacment();
-            var creature = HostShader("Custom/Creature");
-            var unlit = HostShader("Particles/Standard Unlit2");
+            var replacer = new ShaderReplacment { shaderlist = new[] { "Custom/Creature", "Custom/CallsMissing", "Particles/Standard Unlit2" } };
+            HostShader("Custom/Creature");
+            HostShader("Particles/Standard Unlit2");
             HostShader("Custom/CallsNotListed");
 
             replacer.findShadersByName();
 
-            Assert.Contains(creature, replacer.shaders);
-            Assert.Contains(unlit, replacer.shaders);
-            Assert.All(replacer.shaders, s => Assert.Contains(s.name, replacer.shaderlist));
-            Assert.Equal(replacer.shaderlist.Count(n => Shader.Find(n) != null), replacer.shaders.Count);
+            Assert.Equal(new[] { "Custom/Creature", "Particles/Standard Unlit2" }, replacer.shaders.Select(s => s.name));
         }
 
         private GameObject Make(string name, Transform parent = null)

@@ -231,13 +231,14 @@ namespace LorvoRa.Tests
         {
             var shield = ScriptableObject.CreateInstance<SE_Shield>();
             shield.name = "Shield";
+            shield.m_absorbDamage = 20f;
 
             var clone = (SE_Shield)new StatusEffectBuilder().cloneShield(shield, 50, "Shield_50");
 
             Assert.Equal(50f, clone.m_absorbDamage);
             Assert.Equal("Shield_50", clone.name);
             Assert.Equal("Shield_50", clone.m_name);
-            Assert.Equal(10f, shield.m_absorbDamage);
+            Assert.Equal(20f, shield.m_absorbDamage);
             Assert.Equal("Shield", shield.name);
         }
 

@@ -295,11 +295,20 @@ namespace LorvoRa.Tests
         public void AMonsterUsesADoorThroughItsRpc()
         {
             var goblin = Spawn("Goblin");
-            var door = Host.Spawn("wood_door", goblin.transform.position + new Vector3(0f, 0f, 2f)).GetComponent<Door>();
+            int StateAfterUse(float characterZ)
+            {
+                var door = Host.Spawn("wood_door", goblin.transform.position + new Vector3(0f, 0f, 2f)).GetComponent<Door>();
+                var character = new GameObject("door user");
+                character.transform.position = goblin.transform.position + new Vector3(0f, 0f, characterZ);
+                goblin.GetComponent<HumanoidExtend>().CustomDoorInteract(character.transform, door);
+                var state = door.m_nview.GetZDO().GetInt("state");
+                Object.Destroy(character);
+                Object.Destroy(door.gameObject);
+                return state;
+            }
 
-            goblin.GetComponent<HumanoidExtend>().CustomDoorInteract(goblin.transform, door);
-
-            Assert.NotEqual(0, door.m_nview.GetZDO().GetInt("state"));
+            Assert.Equal(1, StateAfterUse(-1f));
+            Assert.Equal(-1, StateAfterUse(1f));
         }
 
         [Fact]

@@ -15,14 +15,7 @@ namespace BepInEx
     {
         public BepInPlugin(string GUID, string Name, string Version)
         {
-            this.GUID = GUID;
-            this.Name = Name;
-            this.Version = Version;
         }
-
-        public string GUID { get; }
-        public string Name { get; }
-        public string Version { get; }
     }
 }
 

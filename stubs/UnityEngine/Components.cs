@@ -10,7 +10,6 @@ namespace UnityEngine
 {
     public class Collider : Component
     {
-        public bool enabled = true;
         public bool isTrigger;
     }
 
@@ -30,17 +29,11 @@ namespace UnityEngine
         }
 
         public GameObject gameObject { get; }
-
-        public Transform transform => gameObject.transform;
     }
 
     public struct LayerMask
     {
-        private static readonly string[] layers =
-        {
-            "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "effect", "character",
-            "piece", "terrain", "item", "ghost", "character_trigger", "static_solid"
-        };
+        private static readonly string[] layers = { "Default", "character" };
 
         public static int NameToLayer(string layerName)
         {
@@ -66,14 +59,14 @@ namespace UnityEngine
     public static class Physics
     {
         /// <summary>
-        /// The enabled colliders on objects active in the scene whose position lies within the
+        /// The colliders on objects active in the scene whose position lies within the
         /// radius and whose layer is in the mask.
         /// </summary>
         public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask)
         {
             return Engine.roots.ToArray()
                 .SelectMany(root => root.GetComponentsInChildren<Collider>(true))
-                .Where(c => c.enabled && c.gameObject.activeInHierarchy && (layerMask & (1 << c.gameObject.layer)) != 0 &&
+                .Where(c => c.gameObject.activeInHierarchy && (layerMask & (1 << c.gameObject.layer)) != 0 &&
                             Vector3.Distance(c.transform.position, position) <= radius)
                 .ToArray();
         }
@@ -83,13 +76,12 @@ namespace UnityEngine
     {
     }
 
-    public class Animator : Behaviour
+    public class Animator : Component
     {
         [SerializeField]
         private RuntimeAnimatorController m_Controller;
 
         private readonly Dictionary<string, float> floats = new Dictionary<string, float>();
-        private readonly List<string> triggers = new List<string>();
 
         public RuntimeAnimatorController runtimeAnimatorController
         {
@@ -109,7 +101,6 @@ namespace UnityEngine
 
         public void SetTrigger(string name)
         {
-            triggers.Add(name);
         }
     }
 

@@ -157,7 +157,7 @@ namespace UnityEngine
             {
                 foreach (var field in t.GetFields(InstanceMembers | BindingFlags.DeclaredOnly))
                 {
-                    var serialized = (field.IsPublic && !field.IsNotSerialized) || field.IsDefined(typeof(SerializeField), true);
+                    var serialized = (field.IsPublic && !field.IsDefined(typeof(NonSerializedAttribute), false)) || field.IsDefined(typeof(SerializeField), true);
                     if (!serialized || field.IsInitOnly || typeof(Delegate).IsAssignableFrom(field.FieldType) ||
                         typeof(IDictionary).IsAssignableFrom(field.FieldType))
                     {
@@ -218,7 +218,7 @@ namespace UnityEngine
 
         private static GameObject CreateCopies(GameObject source, Dictionary<object, object> map, List<KeyValuePair<Component, Component>> pairs)
         {
-            var copy = new GameObject(source.name, false) { layer = source.layer, tag = source.tag };
+            var copy = new GameObject(source.name, false) { layer = source.layer };
             copy.SetActiveSilently(source.activeSelf);
             map[source] = copy;
             foreach (var component in source.components)
@@ -315,7 +315,7 @@ namespace UnityEngine
                 return value;
             }
 
-            if (!type.IsSerializable)
+            if (!type.IsDefined(typeof(SerializableAttribute), false))
             {
                 return value;
             }

@@ -6,7 +6,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -91,11 +90,6 @@ namespace UnityEngine
             DestroyImmediate(obj);
         }
 
-        public static void Destroy(Object obj, float delay)
-        {
-            DestroyImmediate(obj);
-        }
-
         public static void DestroyImmediate(Object obj)
         {
             if (IsNull(obj))
@@ -128,11 +122,6 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
             return (T)Engine.Clone(original, null, true, position, rotation);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)Engine.Clone(original, parent, true, position, rotation);
         }
     }
 
@@ -190,11 +179,6 @@ namespace UnityEngine
             return owner.GetComponent<T>();
         }
 
-        public Component GetComponent(Type type)
-        {
-            return owner.GetComponent(type);
-        }
-
         public bool TryGetComponent<T>(out T component)
         {
             return owner.TryGetComponent(out component);
@@ -209,26 +193,9 @@ namespace UnityEngine
         {
             return owner.GetComponentsInChildren<T>(includeInactive);
         }
-
-        public void SendMessage(string methodName, object value = null)
-        {
-            owner.SendMessage(methodName, value);
-        }
     }
 
-    public class Behaviour : Component
-    {
-        [SerializeField]
-        private bool m_Enabled = true;
-
-        public bool enabled
-        {
-            get => m_Enabled;
-            set => m_Enabled = value;
-        }
-    }
-
-    public class MonoBehaviour : Behaviour
+    public class MonoBehaviour : Component
     {
         public void InvokeRepeating(string methodName, float time, float repeatRate)
         {
@@ -244,11 +211,6 @@ namespace UnityEngine
         internal bool dontDestroyOnLoad;
 
         public int layer;
-        public string tag = "Untagged";
-
-        public GameObject() : this("New Game Object")
-        {
-        }
 
         public GameObject(string name) : this(name, true)
         {
@@ -265,8 +227,6 @@ namespace UnityEngine
         }
 
         public Transform transform => (Transform)components[0];
-
-        public GameObject gameObject => this;
 
         public bool activeSelf => active;
 
@@ -331,11 +291,6 @@ namespace UnityEngine
         public T GetComponent<T>()
         {
             return components.OfType<T>().FirstOrDefault();
-        }
-
-        public Component GetComponent(Type type)
-        {
-            return components.FirstOrDefault(type.IsInstanceOfType);
         }
 
         public T[] GetComponents<T>()
@@ -534,9 +489,6 @@ namespace UnityEngine
     {
         public HeaderAttribute(string header)
         {
-            this.header = header;
         }
-
-        public readonly string header;
     }
 }

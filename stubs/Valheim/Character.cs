@@ -11,7 +11,6 @@ public class Character : MonoBehaviour
 {
     public enum Faction
     {
-        Players,
         AnimalsVeg,
         ForestMonsters,
         Undead,
@@ -76,7 +75,7 @@ public class Character : MonoBehaviour
             m_animator = GetComponentInChildren<Animator>();
         }
 
-        m_seman = new SEMan(this, m_nview);
+        m_seman = new SEMan(this);
         m_currentHealth = GetMaxHealth();
         if (m_nview != null)
         {
@@ -332,26 +331,10 @@ public class Skills : MonoBehaviour
 {
     public enum SkillType
     {
-        None = 0,
-        Swords,
-        Knives,
-        Clubs,
-        Polearms,
-        Spears,
-        Blocking,
-        Axes,
-        Bows,
-        Unarmed
+        None
     }
-
-    /// <summary>
-    /// The summed raise factor per skill.
-    /// </summary>
-    public Dictionary<SkillType, float> m_skillRaises = new Dictionary<SkillType, float>();
 
     public void RaiseSkill(SkillType skill, float factor = 1f)
     {
-        m_skillRaises.TryGetValue(skill, out var total);
-        m_skillRaises[skill] = total + factor;
     }
 }

@@ -12,8 +12,8 @@ public class EffectList
     public class EffectData
     {
         public GameObject m_prefab;
-        public bool m_enabled = true;
-        public int m_variant = -1;
+        public bool m_enabled;
+        public int m_variant;
         public bool m_attach;
         public bool m_scale;
         public string m_childTransform = "";
@@ -22,7 +22,7 @@ public class EffectList
     public EffectData[] m_effectPrefabs = new EffectData[0];
 
     /// <summary>
-    /// Instantiates each enabled prefab (of the variant, when one is given) at the point, under
+    /// Instantiates each enabled prefab at the point, under
     /// the parent (or its named child) when the effect attaches, and scaled when it scales.
     /// </summary>
     public GameObject[] Create(Vector3 basePos, Quaternion baseRot, Transform baseParent = null, float scale = 1f, int variant = -1)
@@ -36,11 +36,6 @@ public class EffectList
         foreach (var effect in m_effectPrefabs)
         {
             if (effect == null || !effect.m_enabled || effect.m_prefab == null)
-            {
-                continue;
-            }
-
-            if (variant >= 0 && effect.m_variant >= 0 && effect.m_variant != variant)
             {
                 continue;
             }
@@ -78,7 +73,7 @@ public class LevelEffects : MonoBehaviour
     [Serializable]
     public class LevelSetup
     {
-        public float m_scale = 1f;
+        public float m_scale;
         public float m_hue;
         public float m_saturation;
         public float m_value;

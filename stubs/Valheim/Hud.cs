@@ -70,7 +70,6 @@ public class MessageHud : MonoBehaviour
 {
     public enum MessageType
     {
-        TopLeft,
         Center
     }
 }

@@ -13,18 +13,12 @@ public class ItemDrop : MonoBehaviour
     {
         public enum ItemType
         {
-            None,
             Material,
-            Consumable,
             OneHandedWeapon,
             TwoHandedWeapon,
             Bow,
             Shield,
-            Helmet,
-            Chest,
-            Legs,
-            Torch,
-            Misc
+            Torch
         }
 
         [Serializable]

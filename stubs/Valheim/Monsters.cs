@@ -10,12 +10,10 @@ public class BaseAI : MonoBehaviour
 {
     public Character m_character;
     public Animator m_animator;
-    public ZNetView m_nview;
 
     protected virtual void Awake()
     {
         m_character = GetComponent<Character>();
-        m_nview = GetComponent<ZNetView>();
         if (m_animator == null)
         {
             m_animator = GetComponentInChildren<Animator>();
@@ -28,9 +26,9 @@ public class MonsterAI : BaseAI
     public float m_minAttackInterval;
 
     public List<ItemDrop> m_consumeItems = new List<ItemDrop>();
-    public float m_consumeRange = 2f;
-    public float m_consumeSearchInterval = 10f;
-    public float m_consumeSearchRange = 5f;
+    public float m_consumeRange;
+    public float m_consumeSearchInterval;
+    public float m_consumeSearchRange;
 
     /// <summary>
     /// Called with the item the creature has eaten.
@@ -62,11 +60,11 @@ public class CharacterDrop : MonoBehaviour
     public class Drop
     {
         public GameObject m_prefab;
-        public int m_amountMin = 1;
-        public int m_amountMax = 1;
-        public float m_chance = 1f;
+        public int m_amountMin;
+        public int m_amountMax;
+        public float m_chance;
         public bool m_onePerPlayer;
-        public bool m_levelMultiplier = true;
+        public bool m_levelMultiplier;
     }
 
     public List<Drop> m_drops = new List<Drop>();

@@ -137,11 +137,6 @@ public class ZNetView : MonoBehaviour
             return typed;
         }
 
-        if (typeof(T).IsEnum)
-        {
-            return (T)Enum.ToObject(typeof(T), value);
-        }
-
         if (value is IConvertible && typeof(IConvertible).IsAssignableFrom(typeof(T)))
         {
             return (T)Convert.ChangeType(value, typeof(T), CultureInfo.InvariantCulture);

@@ -16,8 +16,7 @@ public class WearNTear : MonoBehaviour
         Wood,
         Stone,
         Iron,
-        HardWood,
-        Marble
+        HardWood
     }
 
     public MaterialType m_materialType;

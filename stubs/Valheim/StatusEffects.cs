@@ -102,16 +102,11 @@ public class SE_Stats : StatusEffect
             m_healthOverTimeTicks = (int)(m_healthOverTimeDuration / m_healthOverTimeInterval);
         }
     }
-
-    public override void UpdateStatusEffect(float dt)
-    {
-        base.UpdateStatusEffect(dt);
-    }
 }
 
 public class SE_Shield : StatusEffect
 {
-    public float m_absorbDamage = 10f;
+    public float m_absorbDamage;
 }
 
 /// <summary>
@@ -121,12 +116,10 @@ public class SEMan
 {
     private readonly List<StatusEffect> m_statusEffects = new List<StatusEffect>();
     private readonly Character m_character;
-    private readonly ZNetView m_nview;
 
-    public SEMan(Character character, ZNetView nview)
+    public SEMan(Character character)
     {
         m_character = character;
-        m_nview = nview;
     }
 
     /// <summary>

@@ -12,19 +12,19 @@ public class SpawnArea : MonoBehaviour
     {
         public GameObject m_prefab;
         public float m_weight;
-        public int m_minLevel = 1;
-        public int m_maxLevel = 1;
+        public int m_minLevel;
+        public int m_maxLevel;
     }
 
     public List<SpawnData> m_prefabs = new List<SpawnData>();
-    public float m_levelupChance = 15f;
-    public float m_spawnIntervalSec = 30f;
-    public float m_triggerDistance = 256f;
-    public float m_spawnRadius = 2f;
-    public float m_nearRadius = 10f;
-    public float m_farRadius = 1000f;
-    public int m_maxNear = 3;
-    public int m_maxTotal = 20;
+    public float m_levelupChance;
+    public float m_spawnIntervalSec;
+    public float m_triggerDistance;
+    public float m_spawnRadius;
+    public float m_nearRadius;
+    public float m_farRadius;
+    public int m_maxNear;
+    public int m_maxTotal;
     public EffectList m_spawnEffects = new EffectList();
 }
 
@@ -41,20 +41,20 @@ public class DropTable
     }
 
     public List<DropData> m_drops = new List<DropData>();
-    public int m_dropMin = 1;
-    public int m_dropMax = 1;
+    public int m_dropMin;
+    public int m_dropMax;
 }
 
 public class DropOnDestroyed : MonoBehaviour
 {
     public DropTable m_dropWhenDestroyed = new DropTable();
-    public float m_spawnYOffset = 0.5f;
-    public float m_spawnYStep = 0.3f;
+    public float m_spawnYOffset;
+    public float m_spawnYStep;
 }
 
 public class Destructible : MonoBehaviour
 {
-    public float m_health = 1f;
+    public float m_health;
     public EffectList m_hitEffect = new EffectList();
     public EffectList m_destroyedEffect = new EffectList();
 }
