@@ -31,8 +31,8 @@ namespace LorvoRa.Example
         {
             "draugr_sword", "draugr_bow", "draugr_axe", "skeleton_bow", "skeleton_mace", "skeleton_sword2",
             "skeleton_bow2", "imp_fireball_attack", "Ghost_attack", "gd_king_shoot", "Greydwarf_shaman_attack",
-            "GoblinKing_Beam", "GoblinShaman_attack_fireball", "wraith_melee", "attack_kick_unarmed",
-            "GoblinShaman_Staff_Bones", "ShieldWood", "ShieldBronzeBuckler", "ShieldBanded", "ShieldIronBuckler",
+            "GoblinKing_Beam", "GoblinShaman_attack_fireball", "wraith_melee", "GoblinShaman_Staff_Bones",
+            "ShieldWood", "ShieldBronzeBuckler", "ShieldBanded", "ShieldIronBuckler",
             "ShieldIronTower", "ShieldBoneTower"
         };
 
@@ -147,7 +147,7 @@ namespace LorvoRa.Example
             monster.AddComponent<MonsterAI>();
             var visEquipment = equipped ? monster.AddComponent<VisEquipment>() : null;
             var visual = Child("Visual", monster.transform);
-            humanoid.m_animator = visual.AddComponent<Animator>();
+            visual.AddComponent<Animator>();
             visual.AddComponent<SkinnedMeshRenderer>();
             if (hands)
             {

@@ -30,7 +30,7 @@ namespace LorvoRa.Example
             var prefabs = ZNetScene.instance.m_prefabs;
             Console.WriteLine($"variants registered: {prefabs.Count(p => p.name.Contains("_Variant_"))}");
             var bonebreaker = Host.Prefab("Skeleton_Poison_Variant_Bonebreaker").GetComponent<Humanoid>();
-            Console.WriteLine($"{bonebreaker.name}: \"{bonebreaker.m_name}\", stance {bonebreaker.m_animator.GetFloat("weaponStance")}, randomizer {bonebreaker.GetComponent<HumanoidRandomizer>() != null}");
+            Console.WriteLine($"{bonebreaker.name}: \"{bonebreaker.m_name}\", stance {bonebreaker.GetComponentInChildren<Animator>().GetFloat("weaponStance")}, randomizer {bonebreaker.GetComponent<HumanoidRandomizer>() != null}");
             Console.WriteLine($"Draugr_Elite health: {Host.Prefab("Draugr_Elite").GetComponent<Humanoid>().m_health}");
             var boneSpawner = Host.Prefab("BonePileSpawner").GetComponent<SpawnArea>();
             Console.WriteLine("BonePileSpawner: " + string.Join(", ", boneSpawner.m_prefabs.Select(d => (d.m_prefab != null ? d.m_prefab.name : "null") + " max " + d.m_maxLevel)));

@@ -14,6 +14,7 @@ public class HumanoidExtend : MonoBehaviour
     private Humanoid humanoid;
     private ZNetView m_nview;
     private int currentLevel;
+    private int baseGrowthToLevel;
     public GameObject levelUpEffect;
     public GameObject stealEffect;
 
@@ -56,7 +57,7 @@ public class HumanoidExtend : MonoBehaviour
         // FindItemToSteal.
         m_nview.Register<string, int>("Steal", RPC_StolenItem);
 
-        if (humanoid.IsBoss() && bossLeveling && !levelingEnabled)
+        if (humanoid.IsBoss() && !bossLeveling)
         {
             levelingEnabled = false;
             bossLeveling = false;
@@ -67,6 +68,7 @@ public class HumanoidExtend : MonoBehaviour
         monster.m_character.m_onDeath += () => { detectKill(monster.transform); };
 
         monster.m_character.m_onDeath += DropStolen;
+        baseGrowthToLevel = growthToLevel;
         setMaxExpToLevel();
         InvokeRepeating(nameof(CheckLeveling), 1f, 1f);
     }
@@ -92,8 +94,8 @@ public class HumanoidExtend : MonoBehaviour
         if (currentGrowth >= growthToLevel && currentLevel < maxLevel)
         {
             TransferExpOnLevel();
-            setMaxExpToLevel();
             monsterLevelUp();
+            setMaxExpToLevel();
         }
     }
 
@@ -119,7 +121,7 @@ public class HumanoidExtend : MonoBehaviour
 
     private void setMaxExpToLevel()
     {
-        growthToLevel *= currentLevel;
+        growthToLevel = baseGrowthToLevel * currentLevel;
     }
 
     private void monsterLevelUp()
@@ -160,6 +162,8 @@ public class HumanoidExtend : MonoBehaviour
     {
         if (!toggleReset) return;
         humanoid.SetLevel(1);
+        currentLevel = 1;
+        setMaxExpToLevel();
         toggleReset = false;
         return;
     }
@@ -171,11 +175,11 @@ public class HumanoidExtend : MonoBehaviour
 
     private void OnCollisionEnter(Collision collision)
     {
-        // The int Range upper bound is exclusive, so this gives 1 to 99. A value of 33 or less
-        // means 33 of 99, a one in three chance.
+        // The int Range upper bound is exclusive, so this gives 1 to 99. A value of chanceToSteal
+        // or less steals, so the default 25 is 25 of 99.
         var probability = UnityEngine.Random.Range(1, 100);
 
-        if (!itemStolen && probability <= 33 && canSteal)
+        if (!itemStolen && probability <= chanceToSteal && canSteal)
             if (collision.gameObject.TryGetComponent(out Player player))
             {
                 if (!player.m_nview.IsValid()) return;
@@ -228,6 +232,7 @@ public class HumanoidExtend : MonoBehaviour
         var itemTemp = itemPrefab.GetComponent<ItemDrop>();
         if (itemTemp == null) return;
         stolenItem = itemTemp.m_itemData.Clone();
+        itemStolen = true;
         // Example: amount 0 becomes 1, and 50 with a max stack of 20 becomes 20.
         stolenItem.m_stack = Mathf.Clamp(amount, 1, Mathf.Max(1, stolenItem.m_shared.m_maxStackSize));
         if (stealEffect != null)
@@ -245,7 +250,7 @@ public class HumanoidExtend : MonoBehaviour
 
     private void DropStolen()
     {
-        // Needs itemStolen, which is set only on the peer where the collision happened.
+        // Needs itemStolen, which the theft and the "Steal" RPC both set.
         if (!canSteal || !itemStolen || stolenItem == null) return;
 
         var droppedItem = Instantiate(stolenItem.m_dropPrefab, transform.position, transform.rotation).GetComponent<ItemDrop>();

@@ -362,6 +362,8 @@ namespace LorvoRa
                 case "Stabber":
                 case "Thief":
                 case "Assassin":
+                case "Cutthroat":
+                case "Pugilist":
                 case "Savage":
                 case "Corsair":
                 case "Lightbringer":
@@ -455,9 +457,8 @@ namespace LorvoRa
                     }
                     break;
             }
-            // This writes into the set object shared through VariantTypeCheck, so the added pieces
-            // carry over to later monsters using the same set.
-            this.m_humanoid.m_randomSets[0].m_items = itemList.ToArray();
+            // A new set object, so the set shared through VariantTypeCheck keeps its own items.
+            this.m_humanoid.m_randomSets[0] = new Humanoid.ItemSet { m_name = this.m_humanoid.m_randomSets[0].m_name, m_items = itemList.ToArray() };
         }
 
     }

@@ -125,12 +125,12 @@ namespace LorvoRa
 
             if (maxAmount == 3)
             {
-                if (lvl > 3)
+                if (lvl > 2)
                 {
                     return baseLevelEffectSetupValue.enabledObjectLevel3;
                 }
 
-                if (lvl > 2)
+                if (lvl > 1)
                 {
                     return baseLevelEffectSetupValue.enabledObjectLevel2;
                 }

@@ -399,12 +399,10 @@ namespace LorvoRa
             // name.
             var resourceName = execAssembly.GetManifestResourceNames().Single(str => str.EndsWith(filename));
 
-            // LoadFromStream keeps reading from the stream after it returns, so disposing it here
-            // leaves loading to whatever the bundle read up front.
-            using (var stream = execAssembly.GetManifestResourceStream(resourceName))
-            {
-                return AssetBundle.LoadFromStream(stream);
-            }
+            // LoadFromStream keeps reading from the stream after it returns, so the stream stays
+            // open for the bundle's lifetime.
+            var stream = execAssembly.GetManifestResourceStream(resourceName);
+            return AssetBundle.LoadFromStream(stream);
         }
     }
 }

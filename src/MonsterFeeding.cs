@@ -90,9 +90,10 @@ namespace LorvoRa
                         wolfFeed(monsterAI, items);
                         break;
                     default:
-                        // Any other name gets a new empty list, which also drops the meat added
-                        // for Draugr and AbominationNew above.
-                        monsterAI.m_consumeItems = new List<ItemDrop>();
+                        // Any other name gets a new empty list; Draugr and AbominationNew keep
+                        // the meat added above.
+                        if (!monster.name.Contains("Draugr") && monster.name != "AbominationNew")
+                            monsterAI.m_consumeItems = new List<ItemDrop>();
                         break;
                 }
             }

@@ -38,8 +38,6 @@ public class SE_bleed : StatusEffect
 		// added dt.
 		if (m_character.GetSEMan().HaveStatusEffect("Bandages"))
 			m_time += dt * 5f;
-		// Lowering m_ttl as well shortens the remaining duration alongside m_time.
-		m_ttl -= dt;
 	}
 
 	public override void ModifyDamageMods(ref HitData.DamageModifiers modifiers)

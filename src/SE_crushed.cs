@@ -36,7 +36,6 @@ public class SE_crushed : StatusEffect
 		// Same Bandages rule as bleed: time runs six times as fast while bandaged.
 		if (m_character.GetSEMan().HaveStatusEffect("Bandages"))
 			m_time += dt * 5f;
-		m_ttl -= dt;
 	}
 
 	public override void ModifyDamageMods(ref HitData.DamageModifiers modifiers)

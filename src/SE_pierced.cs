@@ -34,7 +34,6 @@ public class SE_pierced : StatusEffect
 		// Same Bandages rule: the effect runs out six times as fast while bandaged.
 		if (m_character.GetSEMan().HaveStatusEffect("Bandages"))
 			m_time += dt * 5f;
-		m_ttl -= dt;
 	}
 
 	public override void ModifyDamageMods(ref HitData.DamageModifiers modifiers)

@@ -99,7 +99,8 @@ namespace LorvoRa.Tests
             Assert.NotNull(draugr.GetComponent<HumanoidRandomizer>());
             var stances = new Dictionary<string, float>
             {
-                ["Swordmaster"] = 2f, ["Bonebreaker"] = 3f, ["Executioner"] = 1f, ["Assassin"] = 5f, ["Savage"] = 5f, ["Guardian"] = 0f
+                ["Swordmaster"] = 2f, ["Bonebreaker"] = 3f, ["Executioner"] = 1f, ["Assassin"] = 5f, ["Savage"] = 5f, ["Guardian"] = 0f,
+                ["Frozenhammer"] = 3f, ["Cutthroat"] = 5f
             };
             Assert.All(stances, stance => Assert.Equal(stance.Value,
                 variants.Single(v => v.name == "Draugr_Variant_" + stance.Key).GetComponent<Humanoid>().m_animator.GetFloat("weaponStance")));
@@ -120,19 +121,18 @@ namespace LorvoRa.Tests
             source.m_backTwohandedMelee = Make("BackTwohanded_attach", spine).transform;
             var to = Make("calls_to");
             var target = to.AddComponent<VisEquipment>();
-            var targetSpine = Make("Spine2", to.transform).transform;
+            var targetHips = Make("Hips", to.transform).transform;
+            var targetSpine = Make("Spine2", Make("Spine1", targetHips).transform).transform;
 
             Launch.attachBuilder.AttachBuild(from, to);
 
-            made.Add(AttachBuilder.PrefabContainer.transform.Find("BackTool_attach").gameObject);
             var sources = Backs(source);
             var attached = Backs(target);
-            Assert.Null(target.m_backTool);
-            Assert.All(new[] { 0, 1, 2, 3, 5 }, i =>
+            Assert.All(Enumerable.Range(0, 6), i =>
             {
                 Assert.NotSame(sources[i], attached[i]);
                 Assert.Equal(sources[i].name, attached[i].name);
-                Assert.Same(targetSpine, attached[i].parent);
+                Assert.Same(i == 4 ? targetHips : targetSpine, attached[i].parent);
             });
         }
 
@@ -224,12 +224,14 @@ namespace LorvoRa.Tests
         public void ReplaceShadersInObjectSwapsABrivovelShaderForTheGamesShaderAndKeepsOneTheGameLacks()
         {
             var piece = HostShader("Custom/Piece");
-            var materials = Materials("Brivovel/Piece", "Brivovel/CallsMissing");
+            var surface = HostShader("Particles/Standard Surface2");
+            var materials = Materials("Brivovel/Piece", "Brivovel/CallsMissing", "Brivovel/Standard Surface2");
 
             Launch.modResourceLoader.shaderReplacment.ReplaceShadersInObject(Rendering(materials));
 
             Assert.Same(piece, materials[0].shader);
             Assert.Equal("Brivovel/CallsMissing", materials[1].shader.name);
+            Assert.Same(surface, materials[2].shader);
         }
 
         [Fact]

@@ -161,16 +161,17 @@ namespace LorvoRa.Tests
         }
 
         [Fact]
-        public void WoundsRunOutSixTimesAsFastUnderBandagesWhoseTimeRuns61TimesAsFast()
+        public void WoundsLastTheirMinuteAndRunOutSixTimesAsFastUnderBandagesWhoseTimeRuns61TimesAsFast()
         {
             var character = Make<Humanoid>("Skeleton");
             var wounds = new[] { "Bleeding", "Pierced", "Crushed" }.Select(w => character.GetSEMan().AddStatusEffect(Effect(w))).ToList();
-            character.GetSEMan().Update(1f);
+            character.GetSEMan().Update(45f);
+            Assert.All(wounds, wound => Assert.True(character.GetSEMan().HaveStatusEffect(wound.name)));
             var bandages = character.GetSEMan().AddStatusEffect(Bandages());
 
             character.GetSEMan().Update(1f);
 
-            Assert.All(wounds, wound => Assert.Equal(7f, wound.m_time));
+            Assert.All(wounds, wound => Assert.Equal(51f, wound.m_time));
             Assert.Equal(61f, bandages.m_time);
         }
 

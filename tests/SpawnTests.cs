@@ -157,18 +157,26 @@ namespace LorvoRa.Tests
         }
 
         [Fact]
-        public void GoblinsGetArmourByLevel()
+        public void GoblinsGetArmourByLevelWithoutChangingTheirSharedSet()
         {
             string[] Items(int level)
             {
-                var goblin = SpawnPrepared("Goblin", spawned => spawned.GetComponent<Humanoid>().m_level = level);
+                var goblin = SpawnPrepared("Goblin", spawned =>
+                {
+                    spawned.GetComponent<Humanoid>().m_level = level;
+                    spawned.GetComponent<HumanoidRandomizer>().itemSets = new List<Humanoid.ItemSet>();
+                    var zdo = new ZDO();
+                    zdo.Set("humanoidRandomizerActive", true);
+                    zdo.Set("humanoidRandomizerSetName", "Guardian");
+                    spawned.GetComponent<ZNetView>().m_zdo = zdo;
+                });
                 return goblin.GetComponent<Humanoid>().m_randomSets[0].m_items.Where(i => i != null).Select(i => i.name).ToArray();
             }
 
             var armour = new[] { "GoblinArmband", "GoblinLegband", "GoblinHelmet", "GoblinShoulders" };
+            Assert.Equal(armour, Items(5).Intersect(armour));
             Assert.Empty(Items(1).Intersect(armour));
             Assert.Equal(new[] { "GoblinArmband", "GoblinLegband" }, Items(3).Intersect(armour));
-            Assert.Equal(armour, Items(5).Intersect(armour));
         }
 
         [Fact]
@@ -187,7 +195,8 @@ namespace LorvoRa.Tests
             var effect = new GameObject("vfx_test_levelup");
             extend.levelUpEffect = effect;
             humanoid.SetHealth(10f);
-            extend.currentGrowth = extend.growthToLevel + 498;
+            var cost = extend.growthToLevel;
+            extend.currentGrowth = cost + 498;
 
             Time.StandInAdvance(1f);
 
@@ -197,6 +206,16 @@ namespace LorvoRa.Tests
             Assert.NotNull(GameObject.Find("vfx_test_levelup(Clone)"));
             Object.Destroy(GameObject.Find("vfx_test_levelup(Clone)"));
             Object.Destroy(effect);
+
+            Assert.Equal(2 * cost, extend.growthToLevel);
+            extend.currentGrowth = 2 * cost;
+            Time.StandInAdvance(1f);
+            Assert.Equal(3, humanoid.GetLevel());
+            Assert.Equal(3 * cost, extend.growthToLevel);
+
+            var boss = SpawnPrepared("Goblin", spawned => spawned.GetComponent<Humanoid>().m_boss = true).GetComponent<HumanoidExtend>();
+            Time.StandInAdvance(1f);
+            Assert.Equal(0, boss.currentGrowth);
         }
 
         [Fact]
@@ -245,6 +264,10 @@ namespace LorvoRa.Tests
                 player.GetInventory().AddItem(item);
             }
 
+            goblin.GetComponent<HumanoidExtend>().chanceToSteal = 0;
+            TouchUntilStolen(goblin, player, 3);
+            Assert.Equal(3, player.GetInventory().GetAllItems().Count);
+            goblin.GetComponent<HumanoidExtend>().chanceToSteal = 25;
             TouchUntilStolen(goblin, player, 3);
 
             Assert.Equal(new[] { sword, helmet }, player.GetInventory().GetAllItems());
@@ -257,6 +280,13 @@ namespace LorvoRa.Tests
             var dropped = GameObject.Find("Amber(Clone)");
             Assert.Equal(3, dropped.GetComponent<ItemDrop>().m_itemData.m_stack);
             Assert.Equal(goblin.transform.position, dropped.transform.position);
+            Object.Destroy(dropped);
+
+            var receiver = Spawn("Goblin");
+            receiver.GetComponent<ZNetView>().InvokeRPC("Steal", "Amber", 2);
+            receiver.GetComponent<Character>().Damage(new HitData { m_damage = { m_blunt = 1000f } });
+            dropped = GameObject.Find("Amber(Clone)");
+            Assert.Equal(2, dropped.GetComponent<ItemDrop>().m_itemData.m_stack);
             Object.Destroy(dropped);
         }
 
@@ -276,19 +306,26 @@ namespace LorvoRa.Tests
         [Fact]
         public void ATamedMonsterLosesItsTriggerAndAResetSetsLevelOne()
         {
-            var goblin = Spawn("Goblin");
+            var goblin = SpawnPrepared("Goblin", spawned => spawned.GetComponent<Humanoid>().m_level = 3);
             var extend = goblin.GetComponent<HumanoidExtend>();
             var humanoid = goblin.GetComponent<Humanoid>();
-            Assert.NotNull(goblin.GetComponent<SphereCollider>());
-            humanoid.SetLevel(3);
+            var cost = Host.Prefab("Goblin").GetComponent<HumanoidExtend>().growthToLevel;
+            Assert.Equal(3 * cost, extend.growthToLevel);
             extend.toggleReset = true;
-            humanoid.m_tamed = true;
 
             Time.StandInAdvance(1f);
 
-            Assert.Null(goblin.GetComponent<SphereCollider>());
             Assert.Equal(1, humanoid.GetLevel());
             Assert.False(extend.toggleReset);
+            Assert.Equal(cost, extend.growthToLevel);
+            extend.currentGrowth = cost;
+            Time.StandInAdvance(1f);
+            Assert.Equal(2, humanoid.GetLevel());
+
+            Assert.NotNull(goblin.GetComponent<SphereCollider>());
+            humanoid.m_tamed = true;
+            Time.StandInAdvance(1f);
+            Assert.Null(goblin.GetComponent<SphereCollider>());
         }
 
         [Fact]

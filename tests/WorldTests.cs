@@ -73,7 +73,9 @@ namespace LorvoRa.Tests
 
             var bonebreaker = Host.Prefab("Skeleton_Poison_Variant_Bonebreaker").GetComponent<Humanoid>();
             Assert.Equal("Rancid Bonebreaker", bonebreaker.m_name);
-            Assert.Equal(3f, bonebreaker.m_animator.GetFloat("weaponStance"));
+            Assert.Equal(3f, bonebreaker.GetComponentInChildren<Animator>().GetFloat("weaponStance"));
+            Assert.Equal(new[] { 3f, 2f, 1f, 5f }, new[] { "Splasher", "Blackblade", "Reaver", "Cutthroat" }
+                .Select(set => Host.Prefab("Skeleton_Poison_Variant_" + set).GetComponentInChildren<Animator>().GetFloat("weaponStance")));
             Assert.Null(bonebreaker.GetComponent<HumanoidRandomizer>());
 
             var skeleton = Host.Prefab("Skeleton").GetComponent<Humanoid>();
@@ -105,6 +107,29 @@ namespace LorvoRa.Tests
             var goblin = Host.Prefab("Goblin").GetComponent<HumanoidExtend>();
             Assert.True(goblin.canSteal);
             Assert.Null(Host.Prefab("Wolf").GetComponent<HumanoidExtend>());
+        }
+
+        [Fact]
+        public void ThreeGeneratedDeerLevelsEnableTheBaseThenTheLevelTwoThenTheLevelThreeAntlers()
+        {
+            var deer = new GameObject("Deer");
+            deer.SetActive(false);
+            var visual = new GameObject("Visual");
+            visual.transform.SetParent(deer.transform);
+            var antlers = new[] { "Antler1", "Antler2", "Antler3" }.Select(name => new GameObject(name)).ToArray();
+            foreach (var antler in antlers)
+            {
+                antler.transform.SetParent(visual.transform);
+            }
+
+            var effects = visual.AddComponent<LevelEffects>();
+            effects.m_character = deer.AddComponent<Humanoid>();
+            effects.m_levelSetups = new[] { antlers[1], antlers[2], antlers[2] }.Select(a => new LevelEffects.LevelSetup { m_enableObject = a }).ToList();
+
+            new LevelEffectGenerator().CreateVisuals(effects);
+
+            Assert.Equal(antlers, effects.m_levelSetups.Skip(3).Select(setup => setup.m_enableObject));
+            Object.Destroy(deer);
         }
 
         [Fact]

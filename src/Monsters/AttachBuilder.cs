@@ -112,12 +112,12 @@ namespace LorvoRa.Monsters
         }
         
         /// <summary>
-        /// Transform.Find matches a direct child or a slash path, not a descendant at any depth.
+        /// Matches the first transform of that name at any depth below the target, as skeleton
+        /// bones are nested.
         /// </summary>
         private Transform FindAttachParentInTarget(GameObject target, string name)
         {
-            //in root
-            return target.transform.Find(name);
+            return target.GetComponentsInChildren<Transform>(true).FirstOrDefault(x => x.name == name);
         }
     }
 }

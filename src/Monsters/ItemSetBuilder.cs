@@ -297,18 +297,25 @@ namespace LorvoRa.Monsters
                 {
                     case "Sailor":
                     case "Bonebreaker":
+                    case "Frozenhammer":
+                    case "Splasher":
                         animator.SetFloat("weaponStance", 3); //2x2m sledge
                         break;
                     case "Swordmaster":
+                    case "Blackblade":
+                    case "Soulcalibur":
                         animator.SetFloat("weaponStance", 2); //2x2m bastard sword
                         break;
                     case "Executioner":
+                    case "Reaper":
+                    case "Reaver":
                         animator.SetFloat("weaponStance", 1); //2x2m axe
                         break;
                     case "Arbalist":
                         animator.SetFloat("weaponStance", 4);
                         break;
                     case "Assassin":
+                    case "Cutthroat":
                     case "Corsair":
                     case "Savage":
                     case "Pugilist":
@@ -751,7 +758,7 @@ namespace LorvoRa.Monsters
 
                     if (monsterName == "Draugr_Elite")
                     {
-                        pickedItems.Add(FindItem("attack_kick_unarmed"));
+                        pickedItems.Add(FindItem("attack_kick_unarmed_bal"));
                     }
 
                     break;
@@ -870,7 +877,7 @@ namespace LorvoRa.Monsters
 
                     if (monsterName == "Draugr_Elite")
                     {
-                        pickedItems.Add(FindItem("attack_kick_unarmed"));
+                        pickedItems.Add(FindItem("attack_kick_unarmed_bal"));
                     }
 
                     pickedItems.Add(FindItem("right_blade_bal"));

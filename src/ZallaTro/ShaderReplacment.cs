@@ -97,11 +97,12 @@ public class ShaderReplacment
         var uname = name;
         if (name.Contains("Bumped")) uname = name.Replace("Custom", "Lux Lit Particles");
         if (name.Contains("Tess Bumped")) uname = name.Replace("Custom", "Lux Lit Particles");
-        // Example: "Custom/Standard Surface2" becomes "Particles/Standard Surface".
+        // Example: "Custom/Standard Surface2" becomes "Particles/Standard Surface2".
         if (name.Contains("Standard Surface"))
         {
             uname = name.Replace("Custom", "Particles");
-            uname = uname.Replace("Standard Surface2", "Standard Surface");
+            uname = uname.Replace("Standard Surface", "Standard Surface2");
+            uname = uname.Replace("Standard Surface22", "Standard Surface2");
         }
 
         if (name.Contains("Standard Unlit"))

@@ -200,42 +200,50 @@ namespace UnityEngine
     /// </summary>
     public class AssetBundle : Object
     {
-        private readonly Dictionary<string, string[]> entries = new Dictionary<string, string[]>();
         private readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
+        private Stream stream;
 
+        /// <summary>
+        /// As in the engine, the bundle reads its assets from the stream as they are loaded, so the
+        /// stream must stay open.
+        /// </summary>
         public static AssetBundle LoadFromStream(Stream stream)
         {
-            var bundle = new AssetBundle();
-            var reader = new StreamReader(stream);
-            string line;
-            while ((line = reader.ReadLine()) != null)
-            {
-                if (line.Trim().Length == 0 || line.StartsWith("#"))
-                {
-                    continue;
-                }
-
-                var columns = line.Split('\t');
-                bundle.entries[columns[0]] = columns;
-            }
-
-            return bundle;
+            return new AssetBundle { stream = stream };
         }
 
         public T LoadAsset<T>(string name) where T : Object
         {
-            if (!entries.TryGetValue(name, out var columns))
-            {
-                return null;
-            }
-
             if (!loaded.TryGetValue(name, out var asset))
             {
+                var columns = Entry(name);
+                if (columns == null)
+                {
+                    return null;
+                }
+
                 asset = Create(columns);
                 loaded[name] = asset;
             }
 
             return asset as T;
+        }
+
+        private string[] Entry(string name)
+        {
+            stream.Position = 0;
+            var reader = new StreamReader(stream);
+            string line;
+            while ((line = reader.ReadLine()) != null)
+            {
+                var columns = line.Split('\t');
+                if (columns[0] == name)
+                {
+                    return columns;
+                }
+            }
+
+            return null;
         }
 
         private static Type FindType(string typeName)
