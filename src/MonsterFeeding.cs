@@ -42,7 +42,8 @@ namespace LorvoRa
 
             // Draugr and AbominationNew get the meat list first; the golem, greydwarf or name
             // checks below can then add to it.
-            if ((monster.name.Contains("Draugr") || monster.name == "AbominationNew") && monster.name != "EnemyShip")
+            var eatsMeat = (monster.name.Contains("Draugr") || monster.name == "AbominationNew") && monster.name != "EnemyShip";
+            if (eatsMeat)
             {
                 meatList(monsterAI, items);
             }
@@ -92,7 +93,7 @@ namespace LorvoRa
                     default:
                         // Any other name gets a new empty list; Draugr and AbominationNew keep
                         // the meat added above.
-                        if (!monster.name.Contains("Draugr") && monster.name != "AbominationNew")
+                        if (!eatsMeat)
                             monsterAI.m_consumeItems = new List<ItemDrop>();
                         break;
                 }

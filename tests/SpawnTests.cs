@@ -264,15 +264,15 @@ namespace LorvoRa.Tests
                 player.GetInventory().AddItem(item);
             }
 
-            goblin.GetComponent<HumanoidExtend>().chanceToSteal = 0;
+            var extend = goblin.GetComponent<HumanoidExtend>();
+            extend.chanceToSteal = 0;
             TouchUntilStolen(goblin, player, 3);
             Assert.Equal(3, player.GetInventory().GetAllItems().Count);
-            goblin.GetComponent<HumanoidExtend>().chanceToSteal = 25;
+            extend.chanceToSteal = 25;
             TouchUntilStolen(goblin, player, 3);
 
             Assert.Equal(new[] { sword, helmet }, player.GetInventory().GetAllItems());
             Assert.Equal("$item_amber was stolen!", player.m_lastMessage);
-            var extend = goblin.GetComponent<HumanoidExtend>();
             Assert.Equal(3, extend.stolenItem.m_stack);
             Assert.NotSame(amber, extend.stolenItem);
 
