@@ -28,8 +28,8 @@ namespace LorvoRa
         public static ItemSetBuilder itemSetBuilder = new();
         public static HumanoidRandomizerDamageModificator HumanoidRandomizerDamageModificator = new();
         private readonly Harmony harmony = new(PluginGUID);
-        public static GameObject gui;
-        public static GameObject gui2;
+        public static GameObject hudBase;
+        public static GameObject hudBaseBoss;
         public static GameObject RootObject;
         public static GameObject PrefabContainer;
 
@@ -57,21 +57,21 @@ namespace LorvoRa
         }
 
         [HarmonyPatch(typeof(Game), "Awake")]
-        public static class Game_Awake_Path
+        public static class Game_Awake_Patch
         {
             public static void Prefix()
             {
                 // A new Game session clears the one-time setup flags, so ZNetScene and ObjectDB
                 // setup run again for the new world. The respawn flag is not cleared here.
-                ZNetScene_Awake_Path.hasSpawned = false;
-                ObjectDB_Awake_Path.hasSpawned = false;
+                ZNetScene_Awake_Patch.hasSpawned = false;
+                ObjectDB_Awake_Patch.hasSpawned = false;
 
                 SetupNewHudElements();
             }
         }
 
         [HarmonyPatch(typeof(MonsterAI), "Awake")]
-        public static class MonsterAI_Path
+        public static class MonsterAI_Awake_Patch
         {
             public static void Postfix(MonsterAI __instance)
             {
@@ -86,7 +86,7 @@ namespace LorvoRa
         }
 
         [HarmonyPatch(typeof(ObjectDB), "CopyOtherDB")]
-        public static class Object_CopyOtherDB_Path
+        public static class ObjectDB_CopyOtherDB_Patch
         {
             public static void Postfix()
             {
@@ -110,7 +110,7 @@ namespace LorvoRa
         }
 
         [HarmonyPatch(typeof(ObjectDB), "Awake")]
-        public static class ObjectDB_Awake_Path
+        public static class ObjectDB_Awake_Patch
         {
             public static bool hasSpawned = false;
 
@@ -154,7 +154,7 @@ namespace LorvoRa
         }
 
         [HarmonyPatch(typeof(Game), "RequestRespawn")]
-        public static class Game_RequestRespawn_Path
+        public static class Game_RequestRespawn_Patch
         {
             public static bool hasSpawned;
 
@@ -173,7 +173,7 @@ namespace LorvoRa
         }
 
         [HarmonyPatch(typeof(CharacterDrop), "GenerateDropList")]
-        public static class CharacterDrop_GenerateDropList_Path
+        public static class CharacterDrop_GenerateDropList_Patch
         {
             public static void Prefix(CharacterDrop __instance)
             {
@@ -185,7 +185,7 @@ namespace LorvoRa
         }
 
         [HarmonyPatch(typeof(ZNetScene), "Awake")]
-        public static class ZNetScene_Awake_Path
+        public static class ZNetScene_Awake_Patch
         {
             public static bool hasSpawned;
 
@@ -298,7 +298,7 @@ namespace LorvoRa
                 // The clone has not run its Awake under the inactive container, so its animator is
                 // looked up here.
                 humanoid.m_animator = variant.GetComponentInChildren<Animator>();
-                // weightStance picks the animator pose for each set's weapon. Sets that are not
+                // weaponStance picks the animator pose for each set's weapon. Sets that are not
                 // listed use 0.
                 switch (itemSet.m_name)
                 {
@@ -369,17 +369,17 @@ namespace LorvoRa
             // The HUD objects exist only in the "main" scene, so other scenes do nothing here.
             if (actualscene.name == "main")
             {
-                if (gui == null)
+                if (hudBase == null)
                 {
-                    gui = GameObject.Find("_GameMain/LoadingGUI/PixelFix/IngameGui/EnemyHud/HudRoot/HudBase");
+                    hudBase = GameObject.Find("_GameMain/LoadingGUI/PixelFix/IngameGui/EnemyHud/HudRoot/HudBase");
                 }
 
-                if (gui2 == null)
+                if (hudBaseBoss == null)
                 {
-                    gui2 = GameObject.Find("_GameMain/LoadingGUI/PixelFix/IngameGui/EnemyHud/HudRoot/HudBaseBoss");
+                    hudBaseBoss = GameObject.Find("_GameMain/LoadingGUI/PixelFix/IngameGui/EnemyHud/HudRoot/HudBaseBoss");
                 }
 
-                if (gui != null)
+                if (hudBase != null)
                 {
                     if (modResourceLoader == null)
                     {
@@ -392,17 +392,17 @@ namespace LorvoRa
                     if (modResourceLoader.lvl4 == null)
                         modResourceLoader.loadNewStars();
 
-                    modResourceLoader.lvl4.transform.SetParent(gui.transform);
-                    modResourceLoader.lvl5.transform.SetParent(gui.transform);
-                    modResourceLoader.lvl6.transform.SetParent(gui.transform);
-                    modResourceLoader.lvl7.transform.SetParent(gui.transform);
+                    modResourceLoader.lvl4.transform.SetParent(hudBase.transform);
+                    modResourceLoader.lvl5.transform.SetParent(hudBase.transform);
+                    modResourceLoader.lvl6.transform.SetParent(hudBase.transform);
+                    modResourceLoader.lvl7.transform.SetParent(hudBase.transform);
                 }
                 else
                 {
                     Debug.LogWarning("I did not load the UI");
                 }
 
-                if (gui2 != null)
+                if (hudBaseBoss != null)
                 {
                     if (modResourceLoader == null)
                     {
@@ -412,12 +412,12 @@ namespace LorvoRa
                     if (modResourceLoader.lvl2boss == null)
                         modResourceLoader.LoadNewBossStars();
 
-                    modResourceLoader.lvl2boss.transform.SetParent(gui2.transform);
-                    modResourceLoader.lvl3boss.transform.SetParent(gui2.transform);
-                    modResourceLoader.lvl4boss.transform.SetParent(gui2.transform);
-                    modResourceLoader.lvl5boss.transform.SetParent(gui2.transform);
-                    modResourceLoader.lvl6boss.transform.SetParent(gui2.transform);
-                    modResourceLoader.lvl7boss.transform.SetParent(gui2.transform);
+                    modResourceLoader.lvl2boss.transform.SetParent(hudBaseBoss.transform);
+                    modResourceLoader.lvl3boss.transform.SetParent(hudBaseBoss.transform);
+                    modResourceLoader.lvl4boss.transform.SetParent(hudBaseBoss.transform);
+                    modResourceLoader.lvl5boss.transform.SetParent(hudBaseBoss.transform);
+                    modResourceLoader.lvl6boss.transform.SetParent(hudBaseBoss.transform);
+                    modResourceLoader.lvl7boss.transform.SetParent(hudBaseBoss.transform);
                 }
                 else
                 {
@@ -427,14 +427,14 @@ namespace LorvoRa
         }
 
         [HarmonyPatch(typeof(EnemyHud), "UpdateHuds")]
-        public static class EnemyHudUpdateHuds_Path
+        public static class EnemyHud_UpdateHuds_Patch
         {
             public static void Prefix(EnemyHud __instance)
             {
                 // This uses the same visibility test as the vanilla HUD, so extra stars appear
                 // only on bars that are being shown.
                 foreach (var hudData in __instance.m_huds.Select(pair => pair.Value))
-                    if (hudData != null && (bool)hudData.m_character && (hudData.m_character.IsPlayer() || hudData.m_character.IsBoss() || hudData.m_isMount || hudData.m_hoverTimer < __instance.m_hoverShowDuration))
+                    if (hudData != null && hudData.m_character != null && (hudData.m_character.IsPlayer() || hudData.m_character.IsBoss() || hudData.m_isMount || hudData.m_hoverTimer < __instance.m_hoverShowDuration))
                     {
                         hudData.m_gui.SetActive(true);
                         if (hudData.m_character.IsBoss() == false)
@@ -537,7 +537,7 @@ namespace LorvoRa
         {
             public static int chanceForBlunt = 1;
             public static int chanceForPierce = 1;
-            public static int chanceForSLash = 1;
+            public static int chanceForSlash = 1;
 
             public static void Prefix(Character __instance, HitData hit)
             {
@@ -617,7 +617,7 @@ namespace LorvoRa
                 if (hit.m_damage.m_slash > 0f &&
                     hit.m_damage.m_blunt < hit.m_damage.m_slash &&
                     hit.m_damage.m_pierce <= hit.m_damage.m_slash &&
-                    !(playerStatusRNG > chanceForSLash))
+                    !(playerStatusRNG > chanceForSlash))
                 {
                     __instance.GetSEMan().AddStatusEffect(
                         ObjectDB.m_instance.m_StatusEffects.Find(x => x.name == "Bleeding"), false);
@@ -627,35 +627,35 @@ namespace LorvoRa
 
         public static void createMonsterClonesForEvents(ZNetScene zNetScene)
         {
-            var draugr_event = zNetScene.m_prefabs.Find(x => x.name == "Dverger");
-            var draugr_ranged2_event = zNetScene.m_prefabs.Find(x => x.name == "DvergerMage");
-            var draugr_ranged_fire_event = zNetScene.m_prefabs.Find(x => x.name == "DvergerMageFire");
-            var draugr_ranged_ice_event = zNetScene.m_prefabs.Find(x => x.name == "DvergerMageIce");
-            var draugr_ranged_support_event = zNetScene.m_prefabs.Find(x => x.name == "DvergerMageSupport");
-            var draugr_wasp_event = zNetScene.m_prefabs.Find(x => x.name == "DeathsquitoNew");
+            var dverger = zNetScene.m_prefabs.Find(x => x.name == "Dverger");
+            var dvergerMage = zNetScene.m_prefabs.Find(x => x.name == "DvergerMage");
+            var dvergerMageFire = zNetScene.m_prefabs.Find(x => x.name == "DvergerMageFire");
+            var dvergerMageIce = zNetScene.m_prefabs.Find(x => x.name == "DvergerMageIce");
+            var dvergerMageSupport = zNetScene.m_prefabs.Find(x => x.name == "DvergerMageSupport");
+            var deathsquito = zNetScene.m_prefabs.Find(x => x.name == "DeathsquitoNew");
 
-            var dragurClone = cloneMe(draugr_event, draugr_event.name + "_event");
-            var draugrRanged2Clone = cloneMe(draugr_ranged2_event, draugr_ranged2_event.name + "_event");
-            var draugrRangedFireClone = cloneMe(draugr_ranged_fire_event, draugr_ranged_fire_event.name + "_event");
-            var draugrRangedIceClone = cloneMe(draugr_ranged_ice_event, draugr_ranged_ice_event.name + "_event");
-            var draugrRangedSupportClone = cloneMe(draugr_ranged_support_event, draugr_ranged_support_event.name + "_event");
-            var draugrWaspClone = cloneMe(draugr_wasp_event, draugr_wasp_event.name + "_event");
+            var dvergerClone = cloneMe(dverger, dverger.name + "_event");
+            var dvergerMageClone = cloneMe(dvergerMage, dvergerMage.name + "_event");
+            var dvergerMageFireClone = cloneMe(dvergerMageFire, dvergerMageFire.name + "_event");
+            var dvergerMageIceClone = cloneMe(dvergerMageIce, dvergerMageIce.name + "_event");
+            var dvergerMageSupportClone = cloneMe(dvergerMageSupport, dvergerMageSupport.name + "_event");
+            var deathsquitoClone = cloneMe(deathsquito, deathsquito.name + "_event");
 
             // The Dverger clones are placed in the Boss faction. The mosquito clone stays in the
             // Mistlands monsters faction.
-            dragurClone.GetComponent<Character>().m_faction = Character.Faction.Boss;
-            draugrRanged2Clone.GetComponent<Character>().m_faction = Character.Faction.Boss;
-            draugrRangedFireClone.GetComponent<Character>().m_faction = Character.Faction.Boss;
-            draugrRangedIceClone.GetComponent<Character>().m_faction = Character.Faction.Boss;
-            draugrRangedSupportClone.GetComponent<Character>().m_faction = Character.Faction.Boss;
-            draugrWaspClone.GetComponent<Character>().m_faction = Character.Faction.MistlandsMonsters;
+            dvergerClone.GetComponent<Character>().m_faction = Character.Faction.Boss;
+            dvergerMageClone.GetComponent<Character>().m_faction = Character.Faction.Boss;
+            dvergerMageFireClone.GetComponent<Character>().m_faction = Character.Faction.Boss;
+            dvergerMageIceClone.GetComponent<Character>().m_faction = Character.Faction.Boss;
+            dvergerMageSupportClone.GetComponent<Character>().m_faction = Character.Faction.Boss;
+            deathsquitoClone.GetComponent<Character>().m_faction = Character.Faction.MistlandsMonsters;
 
-            zNetScene.m_prefabs.Add(dragurClone);
-            zNetScene.m_prefabs.Add(draugrRanged2Clone);
-            zNetScene.m_prefabs.Add(draugrRangedFireClone);
-            zNetScene.m_prefabs.Add(draugrRangedIceClone);
-            zNetScene.m_prefabs.Add(draugrRangedSupportClone);
-            zNetScene.m_prefabs.Add(draugrWaspClone);
+            zNetScene.m_prefabs.Add(dvergerClone);
+            zNetScene.m_prefabs.Add(dvergerMageClone);
+            zNetScene.m_prefabs.Add(dvergerMageFireClone);
+            zNetScene.m_prefabs.Add(dvergerMageIceClone);
+            zNetScene.m_prefabs.Add(dvergerMageSupportClone);
+            zNetScene.m_prefabs.Add(deathsquitoClone);
         }
 
         // Method to clone game object assign new name
@@ -664,17 +664,17 @@ namespace LorvoRa
             // Clones are placed under the inactive container so they do not run or appear in the
             // world. An empty name keeps the source name, because Instantiate would otherwise
             // append "(Clone)".
-            var cm = Instantiate(source, PrefabContainer.transform);
+            var clone = Instantiate(source, PrefabContainer.transform);
             if (name != "")
             {
-                cm.name = name;
+                clone.name = name;
             }
             else
             {
-                cm.name = source.name;
+                clone.name = source.name;
             }
 
-            return cm;
+            return clone;
         }
 
         // Checks if ObjectDB is present and valid

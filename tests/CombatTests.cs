@@ -331,7 +331,7 @@ namespace LorvoRa.Tests
         {
             Launch.RPC_DamagePatch.chanceForBlunt = chance;
             Launch.RPC_DamagePatch.chanceForPierce = chance;
-            Launch.RPC_DamagePatch.chanceForSLash = chance;
+            Launch.RPC_DamagePatch.chanceForSlash = chance;
             try
             {
                 action();
@@ -340,7 +340,7 @@ namespace LorvoRa.Tests
             {
                 Launch.RPC_DamagePatch.chanceForBlunt = 1;
                 Launch.RPC_DamagePatch.chanceForPierce = 1;
-                Launch.RPC_DamagePatch.chanceForSLash = 1;
+                Launch.RPC_DamagePatch.chanceForSlash = 1;
             }
         }
 

@@ -70,21 +70,21 @@ namespace LorvoRa.Tests
             var main = SceneManager.GetActiveScene();
             var elsewhere = new GameObject("elsewhere");
             loader.lvl4.transform.SetParent(elsewhere.transform);
-            Launch.ZNetScene_Awake_Path.hasSpawned = true;
-            Launch.ObjectDB_Awake_Path.hasSpawned = true;
+            Launch.ZNetScene_Awake_Patch.hasSpawned = true;
+            Launch.ObjectDB_Awake_Patch.hasSpawned = true;
             try
             {
                 SceneManager.SetActiveScene(SceneManager.CreateScene("menu"));
                 new GameObject("menu game").AddComponent<Game>();
                 Assert.Same(elsewhere.transform, loader.lvl4.transform.parent);
-                Assert.False(Launch.ZNetScene_Awake_Path.hasSpawned);
-                Assert.False(Launch.ObjectDB_Awake_Path.hasSpawned);
+                Assert.False(Launch.ZNetScene_Awake_Patch.hasSpawned);
+                Assert.False(Launch.ObjectDB_Awake_Patch.hasSpawned);
             }
             finally
             {
                 SceneManager.SetActiveScene(main);
                 loader.lvl4.transform.SetParent(hudBase.transform);
-                Launch.ZNetScene_Awake_Path.hasSpawned = true;
+                Launch.ZNetScene_Awake_Patch.hasSpawned = true;
                 Object.Destroy(elsewhere);
             }
         }
