@@ -22,9 +22,9 @@ public class FxReplacment
     public void ReplaceOnObject(GameObject gameObject)
     {
         if (gameObject == null) return;
-        var tryGetComponent = gameObject.GetComponent<SpawnArea>();
-        if (tryGetComponent != null)
-            findEffectsAndChange(tryGetComponent.m_spawnEffects?.m_effectPrefabs);
+        var spawnArea = gameObject.GetComponent<SpawnArea>();
+        if (spawnArea != null)
+            findEffectsAndChange(spawnArea.m_spawnEffects?.m_effectPrefabs);
 
         var destructible = gameObject.GetComponent<Destructible>();
         if (destructible != null)
@@ -47,21 +47,21 @@ public class FxReplacment
     /// </summary>
     public void ReplaceOnVegetation(GameObject gameObject)
     {
-        var comp_pickable = gameObject.GetComponent<Pickable>();
-        if (comp_pickable != null)
-            fixPlant(comp_pickable);
+        var pickable = gameObject.GetComponent<Pickable>();
+        if (pickable != null)
+            fixPlant(pickable);
 
-        var comp_desctructable = gameObject.GetComponent<Destructible>();
-        if (comp_desctructable != null)
-            fixPDestructable(comp_desctructable);
+        var destructible = gameObject.GetComponent<Destructible>();
+        if (destructible != null)
+            fixDestructible(destructible);
 
-        var comp_rock5 = gameObject.GetComponent<MineRock5>();
-        if (comp_rock5 != null)
-            fixMineRock5(comp_rock5);
+        var mineRock5 = gameObject.GetComponent<MineRock5>();
+        if (mineRock5 != null)
+            fixMineRock5(mineRock5);
 
-        var comp_mineRock = gameObject.GetComponent<MineRock>();
-        if (comp_mineRock != null)
-            fixMineRock(comp_mineRock);
+        var mineRock = gameObject.GetComponent<MineRock>();
+        if (mineRock != null)
+            fixMineRock(mineRock);
     }
 
     private void fixPlant(Pickable pickable)
@@ -69,10 +69,10 @@ public class FxReplacment
         findEffectsAndChange(pickable.m_pickEffector?.m_effectPrefabs);
     }
 
-    private void fixPDestructable(Destructible minerock5)
+    private void fixDestructible(Destructible destructible)
     {
-        findEffectsAndChange(minerock5.m_hitEffect?.m_effectPrefabs);
-        findEffectsAndChange(minerock5.m_destroyedEffect?.m_effectPrefabs);
+        findEffectsAndChange(destructible.m_hitEffect?.m_effectPrefabs);
+        findEffectsAndChange(destructible.m_destroyedEffect?.m_effectPrefabs);
     }
 
     private void fixMineRock5(MineRock5 minerock5)
@@ -81,10 +81,10 @@ public class FxReplacment
         findEffectsAndChange(minerock5.m_destroyedEffect?.m_effectPrefabs);
     }
 
-    private void fixMineRock(MineRock minerock5)
+    private void fixMineRock(MineRock mineRock)
     {
-        findEffectsAndChange(minerock5.m_hitEffect?.m_effectPrefabs);
-        findEffectsAndChange(minerock5.m_destroyedEffect?.m_effectPrefabs);
+        findEffectsAndChange(mineRock.m_hitEffect?.m_effectPrefabs);
+        findEffectsAndChange(mineRock.m_destroyedEffect?.m_effectPrefabs);
     }
 
     /// <summary>
@@ -98,36 +98,34 @@ public class FxReplacment
             return;
         }
 
-        var tryGetComponent = gameObject.GetComponent<Humanoid>();
-        if (tryGetComponent == null)
+        var humanoid = gameObject.GetComponent<Humanoid>();
+        if (humanoid == null)
         {
             Debug.LogWarning(projectName + ":: GameObject not found");
         }
         else
         {
-            findEffectsAndChange(tryGetComponent.m_dropEffects?.m_effectPrefabs);
-            findEffectsAndChange(tryGetComponent.m_backstabHitEffects?.m_effectPrefabs);
-            findEffectsAndChange(tryGetComponent.m_consumeItemEffects?.m_effectPrefabs);
-            findEffectsAndChange(tryGetComponent.m_critHitEffects?.m_effectPrefabs);
-            findEffectsAndChange(tryGetComponent.m_deathEffects?.m_effectPrefabs);
-            findEffectsAndChange(tryGetComponent.m_hitEffects?.m_effectPrefabs);
-            findEffectsAndChange(tryGetComponent.m_jumpEffects?.m_effectPrefabs);
-            findEffectsAndChange(tryGetComponent.m_perfectBlockEffect?.m_effectPrefabs);
-            findEffectsAndChange(tryGetComponent.m_pickupEffects?.m_effectPrefabs);
-            findEffectsAndChange(tryGetComponent.m_slideEffects?.m_effectPrefabs);
-            findEffectsAndChange(tryGetComponent.m_tarEffects?.m_effectPrefabs);
-            findEffectsAndChange(tryGetComponent.m_waterEffects?.m_effectPrefabs);
-            var other = gameObject.GetComponent<FootStep>();
-            if (other != null)
+            findEffectsAndChange(humanoid.m_dropEffects?.m_effectPrefabs);
+            findEffectsAndChange(humanoid.m_backstabHitEffects?.m_effectPrefabs);
+            findEffectsAndChange(humanoid.m_consumeItemEffects?.m_effectPrefabs);
+            findEffectsAndChange(humanoid.m_critHitEffects?.m_effectPrefabs);
+            findEffectsAndChange(humanoid.m_deathEffects?.m_effectPrefabs);
+            findEffectsAndChange(humanoid.m_hitEffects?.m_effectPrefabs);
+            findEffectsAndChange(humanoid.m_jumpEffects?.m_effectPrefabs);
+            findEffectsAndChange(humanoid.m_perfectBlockEffect?.m_effectPrefabs);
+            findEffectsAndChange(humanoid.m_pickupEffects?.m_effectPrefabs);
+            findEffectsAndChange(humanoid.m_slideEffects?.m_effectPrefabs);
+            findEffectsAndChange(humanoid.m_tarEffects?.m_effectPrefabs);
+            findEffectsAndChange(humanoid.m_waterEffects?.m_effectPrefabs);
+            var footStep = gameObject.GetComponent<FootStep>();
+            if (footStep != null)
             {
-                var fx_step = other.m_effects;
                 // FootStep holds plain GameObject arrays rather than EffectData, so each array is
                 // rebuilt and reassigned here.
-                foreach (var item in fx_step)
+                foreach (var item in footStep.m_effects)
                 {
-                    var item1 = item.m_effectPrefabs;
                     var prefabList = new List<GameObject>();
-                    prefabList.AddRange(item1);
+                    prefabList.AddRange(item.m_effectPrefabs);
                     for (var i = 0; i < prefabList.Count; i++)
                     {
                         // Null slots stay in place, so the array keeps its length and order.
@@ -147,28 +145,28 @@ public class FxReplacment
     public void ReplaceOnItem(GameObject gameObject)
     {
         if (gameObject == null) return;
-        var firstComponent = gameObject.GetComponent<ItemDrop>();
-        if (firstComponent == null)
+        var itemDrop = gameObject.GetComponent<ItemDrop>();
+        if (itemDrop == null)
             return;
 
         // Only the effect lists are null-checked. m_itemData and m_shared must already exist.
-        findEffectsAndChange(firstComponent.m_itemData.m_shared.m_hitEffect?.m_effectPrefabs);
-        findEffectsAndChange(firstComponent.m_itemData.m_shared.m_hitTerrainEffect?.m_effectPrefabs);
-        findEffectsAndChange(firstComponent.m_itemData.m_shared.m_holdStartEffect?.m_effectPrefabs);
-        findEffectsAndChange(firstComponent.m_itemData.m_shared.m_trailStartEffect?.m_effectPrefabs);
-        findEffectsAndChange(firstComponent.m_itemData.m_shared.m_blockEffect?.m_effectPrefabs);
+        findEffectsAndChange(itemDrop.m_itemData.m_shared.m_hitEffect?.m_effectPrefabs);
+        findEffectsAndChange(itemDrop.m_itemData.m_shared.m_hitTerrainEffect?.m_effectPrefabs);
+        findEffectsAndChange(itemDrop.m_itemData.m_shared.m_holdStartEffect?.m_effectPrefabs);
+        findEffectsAndChange(itemDrop.m_itemData.m_shared.m_trailStartEffect?.m_effectPrefabs);
+        findEffectsAndChange(itemDrop.m_itemData.m_shared.m_blockEffect?.m_effectPrefabs);
     }
 
     public void ReplaceFxOnPiece(GameObject gameObject)
     {
         if (gameObject == null) return;
-        var tryComponent1 = gameObject.GetComponent<Piece>();
-        if (tryComponent1 != null)
-            findEffectsAndChange(tryComponent1.m_placeEffect?.m_effectPrefabs);
+        var piece = gameObject.GetComponent<Piece>();
+        if (piece != null)
+            findEffectsAndChange(piece.m_placeEffect?.m_effectPrefabs);
 
-        var tryComponent2 = gameObject.GetComponent<WearNTear>();
-        if (tryComponent2 != null)
-            findEffectsAndChange(tryComponent2.m_hitEffect?.m_effectPrefabs); //damaged piece
+        var wearNTear = gameObject.GetComponent<WearNTear>();
+        if (wearNTear != null)
+            findEffectsAndChange(wearNTear.m_hitEffect?.m_effectPrefabs); //damaged piece
     }
 
     //find and override effect on object from effect list
@@ -177,17 +175,17 @@ public class FxReplacment
         // A null or empty list is a no-op.
         if (effects == null || effects.Length <= 0) return;
 
-        foreach (var tmp in effects)
+        foreach (var effect in effects)
         {
-            if (tmp.m_prefab == null) continue;
-            var bprefab = tmp.m_prefab.name;
+            if (effect.m_prefab == null) continue;
+            var prefabName = effect.m_prefab.name;
             // Matches by exact prefab name, and the first match wins when names repeat.
-            var fxmob = allPrefabs.Find(x => x.name == bprefab);
+            var replacement = allPrefabs.Find(x => x.name == prefabName);
             //Couldn't find new prefab
-            if (fxmob == null) continue;
+            if (replacement == null) continue;
             // Writes into the prefab's own EffectData, so every later instance uses the
             // replacement.
-            tmp.m_prefab = fxmob;
+            effect.m_prefab = replacement;
         }
     }
 }

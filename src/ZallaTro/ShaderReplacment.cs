@@ -31,10 +31,10 @@ public class ShaderReplacment
     /// </summary>
     public void findShadersByName()
     {
-        foreach (var n in shaderlist)
+        foreach (var shaderName in shaderlist)
         {
-            var s = Shader.Find(n);
-            if (s != null) shaders.Add(s);
+            var shader = Shader.Find(shaderName);
+            if (shader != null) shaders.Add(shader);
         }
     }
 
@@ -47,11 +47,11 @@ public class ShaderReplacment
         var renderers = gameObject.GetComponentsInChildren<Renderer>();
         if (renderers == null || renderers.Length <= 0) return;
 
-        foreach (var tmp in renderers)
+        foreach (var renderer in renderers)
         {
             // These are shared material assets, so a swap here changes every object that uses the
             // same material.
-            var sharedMaterials = tmp.sharedMaterials;
+            var sharedMaterials = renderer.sharedMaterials;
             if (sharedMaterials == null || sharedMaterials.Length <= 0) continue;
 
             fixMaterial(sharedMaterials);
@@ -65,26 +65,24 @@ public class ShaderReplacment
             if (material == null) continue;
             var shader = material.shader;
             if (shader == null) continue;
-            var sname = shader.name;
-            if (sname == "Standard") continue;
+            var shaderName = shader.name;
+            if (shaderName == "Standard") continue;
             // Only shader names containing "Brivovel" are remapped. "Standard" is skipped before
             // the check.
-            if (sname.Contains("Brivovel")) setProperValue(material, sname);
+            if (shaderName.Contains("Brivovel")) setProperValue(material, shaderName);
         }
     }
 
     private void setProperValue(Material material, string shaderName)
     {
-        //Takin Brivovel remove Brivovel
-        var temp = shaderName.Replace("Brivovel", "Custom");
         // Example: "Brivovel/Piece" becomes "Custom/Piece", which checkNaming leaves unchanged.
-        temp = checkNaming(temp);
+        var mappedName = checkNaming(shaderName.Replace("Brivovel", "Custom"));
 
         // If no shader has the mapped name, the material keeps its old shader and only a warning
         // is logged.
-        var shader = Shader.Find(temp);
+        var shader = Shader.Find(mappedName);
         if (shader == null)
-            Debug.LogWarning("Shader not found " + temp);
+            Debug.LogWarning("Shader not found " + mappedName);
         else
             material.shader = shader;
     }
