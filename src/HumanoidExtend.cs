@@ -208,12 +208,10 @@ public class HumanoidExtend : MonoBehaviour
         if (itemsToSteal.Count > 0)
         {
             // The upper bound is exclusive, so the index is always valid.
-            var random = UnityEngine.Random.Range(0, itemsToSteal.Count());
-            var itemToSteal = itemsToSteal[random];
-            var myPrefabName = itemToSteal.m_dropPrefab;
-            var myPrefabLang = itemToSteal.m_shared.m_name;
-            Debug.Log("STOLEN ITEM: " + myPrefabName.name);
-            player.Message(MessageHud.MessageType.Center, myPrefabLang + " was stolen!");
+            var index = UnityEngine.Random.Range(0, itemsToSteal.Count);
+            var itemToSteal = itemsToSteal[index];
+            Debug.Log("STOLEN ITEM: " + itemToSteal.m_dropPrefab.name);
+            player.Message(MessageHud.MessageType.Center, itemToSteal.m_shared.m_name + " was stolen!");
             stolenItem = itemToSteal;
             inventory.RemoveItem(itemToSteal);
             // Only the prefab name and stack are sent. Receivers rebuild the item from ObjectDB.
@@ -229,9 +227,9 @@ public class HumanoidExtend : MonoBehaviour
     {
         var itemPrefab = ObjectDB.instance.m_items.Find(x => x != null && x.name == name);
         if (itemPrefab == null) return;
-        var itemTemp = itemPrefab.GetComponent<ItemDrop>();
-        if (itemTemp == null) return;
-        stolenItem = itemTemp.m_itemData.Clone();
+        var itemDrop = itemPrefab.GetComponent<ItemDrop>();
+        if (itemDrop == null) return;
+        stolenItem = itemDrop.m_itemData.Clone();
         itemStolen = true;
         // Example: amount 0 becomes 1, and 50 with a max stack of 20 becomes 20.
         stolenItem.m_stack = Mathf.Clamp(amount, 1, Mathf.Max(1, stolenItem.m_shared.m_maxStackSize));
@@ -241,10 +239,10 @@ public class HumanoidExtend : MonoBehaviour
 
     public void CustomDoorInteract(Transform character, Door door)
     {
-        var lDirection = (character.transform.position - transform.position).normalized;
+        var toCharacter = (character.transform.position - transform.position).normalized;
         // True when the character stands behind this creature's facing.
-        var direction = Vector3.Dot(transform.forward, lDirection) < 0f;
-        door.m_nview.InvokeRPC("UseDoor", humanoid.GetComponent<ZNetView>().GetInstanceID(), direction);
+        var forward = Vector3.Dot(transform.forward, toCharacter) < 0f;
+        door.m_nview.InvokeRPC("UseDoor", humanoid.GetComponent<ZNetView>().GetInstanceID(), forward);
     }
 
 

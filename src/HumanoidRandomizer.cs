@@ -103,41 +103,41 @@ namespace LorvoRa
             switch (actualPrefabName)
             {
                 case "Skeleton":
-                    itemSets = (VariantTypeCheck.itemSetsSkeleton);
+                    itemSets = VariantTypeCheck.itemSetsSkeleton;
                     break;
                 case "Skeleton_NoArcher":
-                    itemSets = (VariantTypeCheck.itemSetsSkeletonNoArcher);
+                    itemSets = VariantTypeCheck.itemSetsSkeletonNoArcher;
                     break;
                 case "Skeleton_Poison":
-                    itemSets = (VariantTypeCheck.itemSetsSkeletonPoison);
+                    itemSets = VariantTypeCheck.itemSetsSkeletonPoison;
                     break;
                 case "Draugr":
-                    itemSets = (VariantTypeCheck.itemSetsDraugr);
+                    itemSets = VariantTypeCheck.itemSetsDraugr;
                     break;
                 case "Draugr_Elite":
-                    itemSets = (VariantTypeCheck.itemSetsDraugrElite);
+                    itemSets = VariantTypeCheck.itemSetsDraugrElite;
                     break;
                 case "Draugr_Ranged":
-                    itemSets = (VariantTypeCheck.itemSetsDraugrRanged);
+                    itemSets = VariantTypeCheck.itemSetsDraugrRanged;
                     break;
                 case "Goblin":
-                    itemSets = (VariantTypeCheck.itemSetsGoblin);
+                    itemSets = VariantTypeCheck.itemSetsGoblin;
                     break;
                 case "GoblinArcher":
-                    itemSets = (VariantTypeCheck.itemSetsGoblinArcher);
+                    itemSets = VariantTypeCheck.itemSetsGoblinArcher;
                     break;
                 case "GoblinShaman":
-                    itemSets = (VariantTypeCheck.itemSetsGoblinShaman);
+                    itemSets = VariantTypeCheck.itemSetsGoblinShaman;
                     break;
             }
         }
 
         private bool validatePrefab()
         {
-            string[] NamePrefix = new string[] { "Skeleton", "Skeleton_NoArcher", "Skeleton_Poison", "Draugr", "Draugr_Elite", "Draugr_Ranged", "Goblin", "GoblinArcher", "GoblinShaman" };
+            string[] prefabNames = new string[] { "Skeleton", "Skeleton_NoArcher", "Skeleton_Poison", "Draugr", "Draugr_Elite", "Draugr_Ranged", "Goblin", "GoblinArcher", "GoblinShaman" };
 
             bool contains = false;
-            foreach(string name in NamePrefix)
+            foreach(string name in prefabNames)
             {
                 if (gameObject.name.Contains(name))
                 {
@@ -151,11 +151,7 @@ namespace LorvoRa
                 return false;
             }
 
-            string prefabname = gameObject.name;
-
-            prefabname = editZnetName(prefabname);
-
-            return NamePrefix.Contains(prefabname);
+            return prefabNames.Contains(editZnetName(gameObject.name));
         }
 
         /// <summary>
@@ -228,11 +224,9 @@ namespace LorvoRa
             m_zview.m_zdo.Set("humanoidRandomizerSetName", setName);
             m_itemSetName = setName;
             m_itemSetSimplified = setName;
-            List<Humanoid.ItemSet> itemSets1 = new List<Humanoid.ItemSet>();
-            itemSets1.Add(itemSet);
             // Narrows the Humanoid's random sets to the single chosen one, so its own set pick can
             // only land on this set.
-            m_humanoid.m_randomSets = itemSets1.ToArray();
+            m_humanoid.m_randomSets = new[] { itemSet };
             
             m_zview.m_zdo.Set("humanoidRandomizerActive", true);
         }
@@ -244,37 +238,36 @@ namespace LorvoRa
         /// </summary>
         private string getWeightedSetName()
         {
-            int prob = UnityEngine.Random.Range(1, 100);
-            List<string> prob1 = new List<string>();
+            int roll = UnityEngine.Random.Range(1, 100);
+            List<string> candidates = new List<string>();
 
-            while (prob1.Count == 0) { 
-                prob1 = new List<string>();
+            while (candidates.Count == 0) { 
+                candidates = new List<string>();
 
                 foreach (KeyValuePair<string, int> kv in VariantTypeCheck.weights)
                 {
-                    if (kv.Value > prob)
+                    if (kv.Value > roll)
                     {
-                        prob1.Add(kv.Key);
+                        candidates.Add(kv.Key);
                     }
                 }
 
                 // If no weight beats the roll, roll again; with every weight at 1 or less this
                 // never ends.
-                if(prob1.Count == 0)
+                if(candidates.Count == 0)
                 {
-                    prob = UnityEngine.Random.Range(1, 100);
+                    roll = UnityEngine.Random.Range(1, 100);
                 }
             }
 
-            int newProb = UnityEngine.Random.Range(0, prob1.Count);
+            int index = UnityEngine.Random.Range(0, candidates.Count);
 
-            return prob1[newProb];
+            return candidates[index];
         }
 
         private int weightedRoll()
         {
-            var rnd = UnityEngine.Random.Range(0, itemSets.Count-1);
-            return rnd;
+            return UnityEngine.Random.Range(0, itemSets.Count-1);
         }
 
         private void setMonsterName()
@@ -282,16 +275,16 @@ namespace LorvoRa
             // The name is the base prefab's display name plus the set name, for example a Draugr
             // with set "Reaver" becomes "<Draugr name> Reaver". The check skips writing when the
             // name is already the same.
-            if (m_humanoid.m_name != prototyepname()+" "+m_itemSetSimplified)
+            if (m_humanoid.m_name != prototypeName()+" "+m_itemSetSimplified)
             {
-                newName = prototyepname() + " " + m_itemSetSimplified;
+                newName = prototypeName() + " " + m_itemSetSimplified;
                 m_humanoid.m_name = newName;
             }
 
             setWeaponState(m_itemSetName);
         }
 
-        private string prototyepname()
+        private string prototypeName()
         {
             // Looks up the registered prefab so the base name comes from the prototype rather than
             // this instance, whose m_name may already carry a set suffix.
@@ -388,7 +381,7 @@ namespace LorvoRa
         /// </summary>
         public void AddArmorPieces()
         {
-            if (this.m_humanoid.m_level == 1 || (!(this.gameObject.name == "Goblin(Clone)") && !(this.gameObject.name == "GoblinArcher(Clone)")))
+            if (this.m_humanoid.m_level == 1 || (this.gameObject.name != "Goblin(Clone)" && this.gameObject.name != "GoblinArcher(Clone)"))
             {
                 return;
             }

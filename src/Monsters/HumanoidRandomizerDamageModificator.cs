@@ -68,34 +68,34 @@ namespace LorvoRa.Monsters
                 return "";
             }
             
-            var currentVariat = replaceVariant;
+            var currentVariant = replaceVariant;
             if (randomizer != null)
             {
-                currentVariat = gameObject.GetComponent<HumanoidRandomizer>().m_itemSetSimplified;
+                currentVariant = randomizer.m_itemSetSimplified;
             }
 
-            return currentVariat;
+            return currentVariant;
         }
         
         /// <summary>
         /// Variants listed here get no added element in the switch below.
         /// </summary>
-        public string[] skipVariats = new string[]{"Archer", "Firestarter", "Sharpshooter", "Coldblood", "Soulpiercer"};
+        public string[] skipVariants = new string[]{"Archer", "Firestarter", "Sharpshooter", "Coldblood", "Soulpiercer"};
         
         private HitData modifyDamageBasedOnVariant(GameObject gameObject, HitData hitData, string name)
         {
             
             
             // Empty variant means a plain enemy, so no element is added.
-            var currentVariat = getClearVariantName(gameObject, name);
-            if (currentVariat == "")
+            var currentVariant = getClearVariantName(gameObject, name);
+            if (currentVariant == "")
             {
                 return hitData;
             }
             
             
             // Unlisted variants leave the hit unchanged.
-            switch (currentVariat)
+            switch (currentVariant)
             {
                 case "Assassin":
                 case "Stabber":
@@ -212,9 +212,9 @@ namespace LorvoRa.Monsters
                     break;
             }
             
-            var variantSEC = getClearVariantName(prefab, name);
-            // Only an empty variant passes; the skipVariats check never changes the result here.
-            if (variantSEC == "" && !skipVariats.Contains(variantSEC)) {
+            var variant = getClearVariantName(prefab, name);
+            // Only an empty variant passes; the skipVariants check never changes the result here.
+            if (variant == "" && !skipVariants.Contains(variant)) {
                 // The multiplier also scales elements added above, so a Skeleton_Poison poison
                 // bonus of 15 becomes 18.
                 hitData = applyMultiplier(modificator, hitData);
