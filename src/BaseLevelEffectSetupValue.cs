@@ -13,7 +13,7 @@ public class BaseLevelEffectSetupValue
     public float saturation = 0.5f;
     public float hue = -0.1f;
     public float value = -0.1f;
-    public LevelEffects.LevelSetup setup = null!;
+    public LevelEffects.LevelSetup setup = null;
     public GameObject enabledObject = null;
     public GameObject enabledObjectLevel2 = null;
     public GameObject enabledObjectLevel3 = null;
@@ -92,7 +92,7 @@ public class BaseLevelEffectSetupValue
         levelEffects.m_levelSetups[1].m_enableObject = newAntlers;
     }
 
-    private void EditBoar(LevelEffects gameObject)
+    private void EditBoar(LevelEffects levelEffects)
     {
     }
 

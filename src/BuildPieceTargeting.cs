@@ -19,8 +19,8 @@ namespace LorvoRa
 
         public void changePieceTargeting(List<GameObject> gameObjects)
         {
-            List<GameObject> game = gameObjects.FindAll((x => x.GetComponent<WearNTear>() != null));
-            foreach (GameObject gameobject in game){
+            List<GameObject> pieces = gameObjects.FindAll(x => x.GetComponent<WearNTear>() != null);
+            foreach (GameObject gameobject in pieces){
                 Piece piece = gameobject.GetComponent<Piece>();
                 if(piece != null && names.Contains(gameobject.name))
                 {

@@ -89,7 +89,7 @@ namespace LorvoRa
                 return;
             }
             ItemDrop itemDrop = newPrefab.GetComponent<ItemDrop>();
-            if ((UnityEngine.Object)itemDrop != (UnityEngine.Object)null)
+            if (itemDrop != null)
             {
                 // Skips prefabs whose name is already registered, keeping the first one.
                 if (ObjectDB.instance.GetItemPrefab(newPrefab.name) == null)
@@ -98,8 +98,8 @@ namespace LorvoRa
                     // The game looks items up through the private m_itemByHash map, so adding to
                     // m_items alone would leave the new item missing from GetItemPrefab. The key
                     // must be the name's GetHashCode value to match the game's own lookups.
-                    Dictionary<int, GameObject> m_itemByHash = (Dictionary<int, GameObject>) ((typeof(ObjectDB)).GetField("m_itemByHash", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)).GetValue(ObjectDB.instance);
-                    m_itemByHash[newPrefab.name.GetHashCode()] = newPrefab;
+                    Dictionary<int, GameObject> itemByHash = (Dictionary<int, GameObject>)typeof(ObjectDB).GetField("m_itemByHash", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(ObjectDB.instance);
+                    itemByHash[newPrefab.name.GetHashCode()] = newPrefab;
                 }
             }
             else

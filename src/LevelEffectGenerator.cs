@@ -13,19 +13,19 @@ namespace LorvoRa
         {
             baseLevelEffectSetupValue.getSetup(levelEffects);
 
-            int textures = 0;
+            int setupCount = 0;
             if(levelEffects.m_levelSetups != null)
             {
-                textures = levelEffects.m_levelSetups.Count;
+                setupCount = levelEffects.m_levelSetups.Count;
             }
 
             // Example: a prefab with 3 setups gets 3 more, where new setup i adds sumValue*(i+1)
             // to saturation, hue, value and each emissive channel, so the steps stack per level.
-            int startAt = 6 - textures;
-            for (int i = 0; i < startAt; i++)
+            int setupsToAdd = 6 - setupCount;
+            for (int i = 0; i < setupsToAdd; i++)
             {
-                var setup = createSetup(baseLevelEffectSetupValue.scale, baseLevelEffectSetupValue.saturation, baseLevelEffectSetupValue.hue, baseLevelEffectSetupValue.value, baseLevelEffectSetupValue.setEmmisive, baseLevelEffectSetupValue.emissive, baseLevelEffectSetupValue.sumValue*(i+1), startAt, i+1);
-                // If m_levelSetups is null, textures stays 0 and this Add throws, since nothing
+                var setup = createSetup(baseLevelEffectSetupValue.scale, baseLevelEffectSetupValue.saturation, baseLevelEffectSetupValue.hue, baseLevelEffectSetupValue.value, baseLevelEffectSetupValue.setEmmisive, baseLevelEffectSetupValue.emissive, baseLevelEffectSetupValue.sumValue*(i+1), setupsToAdd, i+1);
+                // If m_levelSetups is null, setupCount stays 0 and this Add throws, since nothing
                 // creates the list here.
                 levelEffects.m_levelSetups.Add(setup);
             }
@@ -44,7 +44,7 @@ namespace LorvoRa
 
             if (meshRenderer != null)
             {
-                LevelEffects levelEffects = visual.gameObject.AddComponent<LevelEffects>() as LevelEffects;
+                LevelEffects levelEffects = visual.gameObject.AddComponent<LevelEffects>();
                 levelEffects.m_mainRender = meshRenderer;
                 levelEffects.m_character = visual.parent.gameObject.GetComponent<Humanoid>();
 
@@ -57,20 +57,20 @@ namespace LorvoRa
         }
         public LevelEffects CreateLevelEffectComponent(Transform visual)
         {
-            SkinnedMeshRenderer[] skinnedMeshRenderer = visual.GetComponentsInChildren<SkinnedMeshRenderer>();
+            SkinnedMeshRenderer[] skinnedMeshRenderers = visual.GetComponentsInChildren<SkinnedMeshRenderer>();
 
             // Several skinned renderers cannot be matched to the single m_mainRender, so nothing
             // is created; with none, null is returned silently.
-            if (skinnedMeshRenderer.Length > 1)
+            if (skinnedMeshRenderers.Length > 1)
             {
                 Debug.LogWarning("To many renderers to create Visual Effects:" + visual.parent.name);
                 return null;
             }
 
-            if (skinnedMeshRenderer.Length == 1)
+            if (skinnedMeshRenderers.Length == 1)
             {
-                LevelEffects levelEffects = visual.gameObject.AddComponent<LevelEffects>() as LevelEffects;
-                levelEffects.m_mainRender = skinnedMeshRenderer[0];
+                LevelEffects levelEffects = visual.gameObject.AddComponent<LevelEffects>();
+                levelEffects.m_mainRender = skinnedMeshRenderers[0];
                 levelEffects.m_character = visual.parent.gameObject.GetComponent<Humanoid>();
                 return levelEffects;
 

@@ -14,7 +14,7 @@ namespace LorvoRa
     {
 
         private List<GameObject> monsters;
-        private GameObject levelEffects = null;
+        private GameObject levelUpEffect = null;
         private GameObject stealEffect = null;
         private LevelEffectGenerator levelEffectGenerator = new LevelEffectGenerator();
         private string[] names = new string[] { };
@@ -25,9 +25,9 @@ namespace LorvoRa
         private string[] monsterEditNames = new string[] {
                 "Greyling","Greydwarf", "Greydwarf_Elite", "Draugr", "Draugr_Elite", "Draugr_Ranged", "Skeleton",
                 "Skeleton_NoArcher", "Skeleton_Poison", "Forsaken", "GoblinBrute", "GoblinArcher", "Goblin", "GoblinShaman"};
-        public void SetVfx(GameObject levelEffects, GameObject stealEffect)
+        public void SetVfx(GameObject levelUpEffect, GameObject stealEffect)
         {
-            this.levelEffects = levelEffects;
+            this.levelUpEffect = levelUpEffect;
             this.stealEffect = stealEffect;
         }
         /// <summary>
@@ -57,11 +57,11 @@ namespace LorvoRa
             // is only changed where a Humanoid exists.
             foreach (GameObject g in monsters)
             {
-                Humanoid component = g.GetComponent<Humanoid>();
+                Humanoid humanoid = g.GetComponent<Humanoid>();
                 SetupLevelVisual(g);
-                if (component != null)
+                if (humanoid != null)
                 {
-                    changeResistanceForException(component);
+                    changeResistanceForException(humanoid);
                 }
                 if (monsterEditNames.Contains(g.name))
                 {
@@ -79,15 +79,15 @@ namespace LorvoRa
         /// </summary>
         private void setupHumanoidExtended(GameObject gameObject)
         {
-            HumanoidExtend c = gameObject.AddComponent<HumanoidExtend>();
-            c.levelingEnabled = true;
-            c.levelUpEffect = levelEffects;
-            c.stealEffect = stealEffect;
+            HumanoidExtend humanoidExtend = gameObject.AddComponent<HumanoidExtend>();
+            humanoidExtend.levelingEnabled = true;
+            humanoidExtend.levelUpEffect = levelUpEffect;
+            humanoidExtend.stealEffect = stealEffect;
             if (!thiefName.Contains(gameObject.name))
             {
                 return;
             }
-            c.canSteal = true;
+            humanoidExtend.canSteal = true;
         }
 
         /// <summary>
@@ -232,33 +232,33 @@ namespace LorvoRa
         public void setupSpawners(List<GameObject> list)
         {
             GameObject boneSpawn = list.Find(x => x.name == "BonePileSpawner");
-            GameObject draugr = list.Find(x => x.name == "Spawner_DraugrPile");
-            GameObject greyling = list.Find(x => x.name == "Spawner_GreydwarfNest");
-            SpawnArea script = boneSpawn.GetComponent<SpawnArea>();
+            GameObject draugrSpawn = list.Find(x => x.name == "Spawner_DraugrPile");
+            GameObject greydwarfSpawn = list.Find(x => x.name == "Spawner_GreydwarfNest");
+            SpawnArea boneSpawnArea = boneSpawn.GetComponent<SpawnArea>();
             // Weights are relative within each spawner. Added entries get maxLevel 2, but
             // changeSpawners then raises every entry, old or new, to 5.
-            AddMonsterToSpawner(script, "Skeleton_Poison", 2, 0.6f);
-            AddMonsterToSpawner(script, "Ghost", 2, 0.6f);
-            SpawnArea script2 = draugr.GetComponent<SpawnArea>();
-            AddMonsterToSpawner(script2, "Draugr_Elite", 2, 3f);
-            AddMonsterToSpawner(script2, "Ghost", 2, 4f);
-            SpawnArea script3 = greyling.GetComponent<SpawnArea>();
-            AddMonsterToSpawner(script3, "Greyling", 2, 6f);
+            AddMonsterToSpawner(boneSpawnArea, "Skeleton_Poison", 2, 0.6f);
+            AddMonsterToSpawner(boneSpawnArea, "Ghost", 2, 0.6f);
+            SpawnArea draugrSpawnArea = draugrSpawn.GetComponent<SpawnArea>();
+            AddMonsterToSpawner(draugrSpawnArea, "Draugr_Elite", 2, 3f);
+            AddMonsterToSpawner(draugrSpawnArea, "Ghost", 2, 4f);
+            SpawnArea greydwarfSpawnArea = greydwarfSpawn.GetComponent<SpawnArea>();
+            AddMonsterToSpawner(greydwarfSpawnArea, "Greyling", 2, 6f);
             changeSpawners(boneSpawn);
-            changeSpawners(draugr);
-            changeSpawners(greyling);
+            changeSpawners(draugrSpawn);
+            changeSpawners(greydwarfSpawn);
         }
         /// <summary>
         /// An unfound prefab name still adds an entry, with a null prefab.
         /// </summary>
         private void AddMonsterToSpawner(SpawnArea spawnArea, string prefabName, int maxLevel, float chance)
         {
-            SpawnArea.SpawnData skeleton_Poison = new SpawnArea.SpawnData();
-            skeleton_Poison.m_maxLevel = maxLevel;
-            skeleton_Poison.m_weight = chance;
-            skeleton_Poison.m_minLevel = 1;
-            skeleton_Poison.m_prefab = list.Find(x => x.name == prefabName);
-            spawnArea.m_prefabs.Add(skeleton_Poison);
+            SpawnArea.SpawnData spawnData = new SpawnArea.SpawnData();
+            spawnData.m_maxLevel = maxLevel;
+            spawnData.m_weight = chance;
+            spawnData.m_minLevel = 1;
+            spawnData.m_prefab = list.Find(x => x.name == prefabName);
+            spawnArea.m_prefabs.Add(spawnData);
         }
 
         /// <summary>
@@ -274,7 +274,7 @@ namespace LorvoRa
         /// Existing drops are cleared and rebuilt, so running this again does not duplicate
         /// entries. Between one and three picks are made per destroy.
         /// </summary>
-        private void CreateSpanwerDropList(GameObject gameObject)
+        private void CreateSpawnerDropList(GameObject gameObject)
         {
             DropOnDestroyed script = gameObject.GetComponent<DropOnDestroyed>();
             if (script == null)
@@ -354,7 +354,7 @@ namespace LorvoRa
             script.m_maxNear = 6;
             script.m_maxTotal = 100;
             increaseMaxLevelofSpawns(script, 5);
-            CreateSpanwerDropList(gameObject);
+            CreateSpawnerDropList(gameObject);
         }
 
         private void increaseMaxLevelofSpawns(SpawnArea spawner, int level)
@@ -460,8 +460,7 @@ namespace LorvoRa
         /// </summary>
         private void addAttack(GameObject gameObject, string name)
         {
-            Humanoid humanoid;
-            humanoid = gameObject.GetComponent<Humanoid>();
+            var humanoid = gameObject.GetComponent<Humanoid>();
             List<GameObject> list = new();
             list.AddRange(humanoid.m_defaultItems);
             list.Add(FindItem(name));
@@ -473,8 +472,7 @@ namespace LorvoRa
         /// </summary>
         private void addGlobalKey(GameObject monster, string key)
         {
-            Humanoid humanoid;
-            humanoid = monster.GetComponent<Humanoid>();
+            var humanoid = monster.GetComponent<Humanoid>();
             humanoid.m_defeatSetGlobalKey = key;
         }
 
@@ -484,11 +482,11 @@ namespace LorvoRa
         /// </summary>
         private void addItemToLootTable(GameObject monster, string itemName, int amountMin, int amountMax, float chance, bool multiplier = true, bool perPlayer = false)
         {
-            CharacterDrop itemDrop = monster.GetComponent<CharacterDrop>();
+            CharacterDrop characterDrop = monster.GetComponent<CharacterDrop>();
             var item = FindItem(itemName);
-            if (itemDrop == null)
+            if (characterDrop == null)
             {
-                itemDrop = monster.AddComponent<CharacterDrop>();
+                characterDrop = monster.AddComponent<CharacterDrop>();
             }
             if (item != null)
             {
@@ -499,7 +497,7 @@ namespace LorvoRa
                 drop.m_levelMultiplier = multiplier;
                 drop.m_prefab = item;
                 drop.m_onePerPlayer = perPlayer;
-                itemDrop.m_drops.Add(drop);
+                characterDrop.m_drops.Add(drop);
             }
         }
 

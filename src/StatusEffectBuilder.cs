@@ -55,7 +55,7 @@ namespace LorvoRa
         /// <summary>
         /// Throws InvalidCastException if the argument is not an SE_Bandages.
         /// </summary>
-        public void setBadgaesStatus(StatusEffect statusEffect, Sprite icon)
+        public void setBandagesStatus(StatusEffect statusEffect, Sprite icon)
         {
 			SE_Bandages se = (SE_Bandages)statusEffect;
 			se.m_icon = icon;
@@ -107,17 +107,17 @@ namespace LorvoRa
 					SE_pierced pierced = (SE_pierced)statusEffect;
 					break;
 				case "Shield_MonsterRandomizer":
-					List<EffectList.EffectData> beprepared = new List<EffectList.EffectData>();
+					List<EffectList.EffectData> breakEffects = new List<EffectList.EffectData>();
 					SE_LevelShield shield = (SE_LevelShield)statusEffect;
-					beprepared.Add(createEffectData(list, "fx_GoblinShieldBreak", false, "", true));
+					breakEffects.Add(createEffectData(list, "fx_GoblinShieldBreak", false, "", true));
 					// Prefabs that can't be found are dropped, so a missing effect gives an empty
 					// list rather than null entries.
-					beprepared.RemoveAll(x => x.m_prefab == null);
-					shield.m_breakEffects.m_effectPrefabs = beprepared.ToArray();					
-					List<EffectList.EffectData> soundEffects = new List<EffectList.EffectData>();
-					soundEffects.Add(createEffectData(list, "fx_GoblinShieldHit"));
-					soundEffects.RemoveAll(x => x.m_prefab == null);
-					shield.m_hitEffects.m_effectPrefabs = soundEffects.ToArray();
+					breakEffects.RemoveAll(x => x.m_prefab == null);
+					shield.m_breakEffects.m_effectPrefabs = breakEffects.ToArray();					
+					List<EffectList.EffectData> hitEffects = new List<EffectList.EffectData>();
+					hitEffects.Add(createEffectData(list, "fx_GoblinShieldHit"));
+					hitEffects.RemoveAll(x => x.m_prefab == null);
+					shield.m_hitEffects.m_effectPrefabs = hitEffects.ToArray();
 					List<EffectList.EffectData> startEffects = new List<EffectList.EffectData>();
                     startEffects.Add(createEffectData(list, "vfx_GoblinShield",true,"",true));
 					startEffects.RemoveAll(x => x.m_prefab == null);

@@ -323,7 +323,7 @@ namespace LorvoRa.Tests
         private static SE_Bandages Bandages()
         {
             var bandages = ScriptableObject.CreateInstance<SE_Bandages>();
-            new StatusEffectBuilder().setBadgaesStatus(bandages, null);
+            new StatusEffectBuilder().setBandagesStatus(bandages, null);
             return bandages;
         }
 

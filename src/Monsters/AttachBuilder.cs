@@ -81,20 +81,20 @@ namespace LorvoRa.Monsters
             var cloneBackTwoHandedMeleeParent = cloneMe(sourceVisEquip.m_backTwohandedMelee.gameObject,
                 sourceVisEquip.m_backTwohandedMelee.name);
 
-            var detVisEquipment = to.GetComponent<VisEquipment>();
+            var targetVisEquipment = to.GetComponent<VisEquipment>();
 
             // Each clone is hung under a transform named like the source attach point's parent.
-            detVisEquipment.m_backAtgeir = AddAttach(cloneAtgeirParent, to,
+            targetVisEquipment.m_backAtgeir = AddAttach(cloneAtgeirParent, to,
                 sourceVisEquip.m_backAtgeir.parent.name);
-            detVisEquipment.m_backBow = AddAttach(cloneBackBowParent, to,
+            targetVisEquipment.m_backBow = AddAttach(cloneBackBowParent, to,
                 sourceVisEquip.m_backBow.parent.name);
-            detVisEquipment.m_backMelee = AddAttach(cloneBackMeleeParent, to,
+            targetVisEquipment.m_backMelee = AddAttach(cloneBackMeleeParent, to,
                 sourceVisEquip.m_backMelee.parent.name);
-            detVisEquipment.m_backShield = AddAttach(cloneBackShieldParent, to,
+            targetVisEquipment.m_backShield = AddAttach(cloneBackShieldParent, to,
                 sourceVisEquip.m_backShield.parent.name);
-            detVisEquipment.m_backTool = AddAttach(cloneBackToolParent, to,
+            targetVisEquipment.m_backTool = AddAttach(cloneBackToolParent, to,
                 sourceVisEquip.m_backTool.parent.name);
-            detVisEquipment.m_backTwohandedMelee = AddAttach(cloneBackTwoHandedMeleeParent, to,
+            targetVisEquipment.m_backTwohandedMelee = AddAttach(cloneBackTwoHandedMeleeParent, to,
                 sourceVisEquip.m_backTwohandedMelee.parent.name);
         }
         

@@ -266,13 +266,13 @@ namespace LorvoRa.Monsters
                 humanoid.m_defaultItems = set.m_items;
 
                 //remove randomizer from prefab
-                HumanoidRandomizer component = cloned.GetComponent<HumanoidRandomizer>();
-                if (component != null)
+                HumanoidRandomizer randomizer = cloned.GetComponent<HumanoidRandomizer>();
+                if (randomizer != null)
                 {
                     // Without this the clone would keep a randomizer and could swap its loadout
                     // for another set instead of staying the fixed variant. Unity runs Destroy at
                     // the end of the current frame, not at once.
-                    Object.Destroy(component);
+                    Object.Destroy(randomizer);
                 }
 
                 if (gameObject.name == "Skeleton_Poison")
@@ -1185,10 +1185,10 @@ namespace LorvoRa.Monsters
 
         private string FindRandomLeft()
         {
-            string[] randomRight = { "base_axe_left", "base_knife_left", "base_mace_left", "base_sword_left" };
+            string[] randomLeft = { "base_axe_left", "base_knife_left", "base_mace_left", "base_sword_left" };
             // As above, the index is 0 to 3 over the four left-hand names.
-            int index = UnityEngine.Random.Range(0, randomRight.Length);
-            return randomRight[index];
+            int index = UnityEngine.Random.Range(0, randomLeft.Length);
+            return randomLeft[index];
         }
     }
 }
