@@ -12,8 +12,6 @@ namespace LorvoRa
         public float m_damageInterval = 0.5f;
         public float m_waterDamage;
 
-		private float m_timer;
-
 		public override void Setup(Character character)
 		{
 			base.Setup(character);

@@ -87,7 +87,7 @@ public class SE_LevelShield : StatusEffect
 		if (m_levelUpSkillOnBreak != 0)
 		{
 			var skills = m_character.GetSkills();
-			if (skills != null && (bool)skills)
+			if (skills != null)
 			{
 				skills.RaiseSkill(m_levelUpSkillOnBreak, m_levelUpSkillFactor);
 				Terminal.Log($"{m_name} is leveling up {m_levelUpSkillOnBreak} at factor {m_levelUpSkillFactor}");

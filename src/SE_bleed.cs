@@ -9,8 +9,6 @@ namespace LorvoRa;
 public class SE_bleed : StatusEffect
 {
 	[Header("SE_bleed")]
-	private float m_timer;
-
 	public List<HitData.DamageModPair> m_mods = new List<HitData.DamageModPair>();
 
 	/// <summary>

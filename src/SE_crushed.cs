@@ -8,8 +8,6 @@ namespace LorvoRa;
 /// </summary>
 public class SE_crushed : StatusEffect
 {
-	private float m_timer;
-
 	public float m_speedModifier;
 
 	[Header("SE_crushed")]
@@ -49,7 +47,7 @@ public class SE_crushed : StatusEffect
 		{
 			// Swimming applies half the modifier; with base 4 and modifier -0.5 speed drops by 1
 			// instead of 2.
-			speed += ((float)((double)baseSpeed * (double)m_speedModifier * 0.5));
+			speed += baseSpeed * m_speedModifier * 0.5f;
 		}
 		else
 		{
@@ -57,7 +55,7 @@ public class SE_crushed : StatusEffect
 		}
 
 		// Speed is clamped at zero so a large negative modifier cannot reverse movement.
-		if(!(speed < 0.0)) return;
-		speed = 0f;
+		if (speed < 0f)
+			speed = 0f;
 	}
 }

@@ -9,8 +9,6 @@ namespace LorvoRa;
 public class SE_pierced : StatusEffect
 {
 	[Header("SE_pierced")]
-	private float m_timer;
-
 	public List<HitData.DamageModPair> m_mods = new List<HitData.DamageModPair>();
 
 	public void Awake()
