@@ -590,12 +590,12 @@ namespace LorvoRa
                 // chance value of 1 passes on rolls 0 and 1, which gives a 2% proc rate. Every
                 // effect tests this same roll, so raising one chance can make effects proc
                 // together.
-                var playerStatusRNG = Random.Range(0, 100);
+                var statusRoll = Random.Range(0, 100);
 
                 if (hit.m_damage.m_blunt > 0f &&
                     hit.m_damage.m_blunt > hit.m_damage.m_pierce &&
                     hit.m_damage.m_blunt > hit.m_damage.m_slash &&
-                    !(playerStatusRNG > chanceForBlunt))
+                    !(statusRoll > chanceForBlunt))
                 {
                     __instance.GetSEMan().AddStatusEffect(
                         ObjectDB.m_instance.m_StatusEffects.Find(x => x.name == "Crushed"), false);
@@ -608,7 +608,7 @@ namespace LorvoRa
                 if (hit.m_damage.m_pierce > 0f &&
                     hit.m_damage.m_blunt < hit.m_damage.m_pierce &&
                     hit.m_damage.m_pierce >= hit.m_damage.m_slash &&
-                    !(playerStatusRNG > chanceForPierce))
+                    !(statusRoll > chanceForPierce))
                 {
                     __instance.GetSEMan().AddStatusEffect(
                         ObjectDB.m_instance.m_StatusEffects.Find(x => x.name == "Pierced"), false);
@@ -617,7 +617,7 @@ namespace LorvoRa
                 if (hit.m_damage.m_slash > 0f &&
                     hit.m_damage.m_blunt < hit.m_damage.m_slash &&
                     hit.m_damage.m_pierce <= hit.m_damage.m_slash &&
-                    !(playerStatusRNG > chanceForSlash))
+                    !(statusRoll > chanceForSlash))
                 {
                     __instance.GetSEMan().AddStatusEffect(
                         ObjectDB.m_instance.m_StatusEffects.Find(x => x.name == "Bleeding"), false);

@@ -1,6 +1,6 @@
 // Stand-in for the game's own code (assembly_valheim): effects and looks - EffectList, LevelEffects,
 // VisEquipment and FootStep - with only the members the mod and its host use. EffectList.Create
-// spawns its prefabs for real, so the effects a job plays can be seen in the scene.
+// spawns its prefabs for real, so the effects the mod plays can be seen in the scene.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
