@@ -300,38 +300,7 @@ namespace LorvoRa
                 humanoid.m_animator = variant.GetComponentInChildren<Animator>();
                 // weaponStance picks the animator pose for each set's weapon. Sets that are not
                 // listed use 0.
-                switch (itemSet.m_name)
-                {
-                    case "Sailor":
-                    case "Bonebreaker":
-                    case "Frozenhammer":
-                    case "Splasher":
-                        humanoid.m_animator.SetFloat("weaponStance", 3f);
-                        break;
-                    case "Swordmaster":
-                    case "Blackblade":
-                    case "Soulcalibur":
-                        humanoid.m_animator.SetFloat("weaponStance", 2f);
-                        break;
-                    case "Executioner":
-                    case "Reaper":
-                    case "Reaver":
-                        humanoid.m_animator.SetFloat("weaponStance", 1f);
-                        break;
-                    case "Arbalist":
-                        humanoid.m_animator.SetFloat("weaponStance", 4f);
-                        break;
-                    case "Assassin":
-                    case "Cutthroat":
-                    case "Corsair":
-                    case "Savage":
-                    case "Pugilist":
-                        humanoid.m_animator.SetFloat("weaponStance", 5f);
-                        break;
-                    default:
-                        humanoid.m_animator.SetFloat("weaponStance", 0f);
-                        break;
-                }
+                humanoid.m_animator.SetFloat("weaponStance", ItemSetBuilder.getWeaponStance(itemSet.m_name));
 
                 variants.Add(variant);
                 Debug.LogWarning("Generated variant: " + variant.name);

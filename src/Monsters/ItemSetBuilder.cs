@@ -293,43 +293,46 @@ namespace LorvoRa.Monsters
                 // The stance float picks the animation set for the weapon. Two-handed sledge and
                 // anchor use 3, bastard sword 2, battleaxe 1, dual daggers, sabers and claws 5,
                 // and every other set falls back to 0.
-                switch (set.m_name)
-                {
-                    case "Sailor":
-                    case "Bonebreaker":
-                    case "Frozenhammer":
-                    case "Splasher":
-                        animator.SetFloat("weaponStance", 3); //2x2m sledge
-                        break;
-                    case "Swordmaster":
-                    case "Blackblade":
-                    case "Soulcalibur":
-                        animator.SetFloat("weaponStance", 2); //2x2m bastard sword
-                        break;
-                    case "Executioner":
-                    case "Reaper":
-                    case "Reaver":
-                        animator.SetFloat("weaponStance", 1); //2x2m axe
-                        break;
-                    case "Arbalist":
-                        animator.SetFloat("weaponStance", 4);
-                        break;
-                    case "Assassin":
-                    case "Cutthroat":
-                    case "Corsair":
-                    case "Savage":
-                    case "Pugilist":
-                        animator.SetFloat("weaponStance", 5);
-                        break;
-                    default:
-                        animator.SetFloat("weaponStance", 0); //1x1m
-                        break;
-                }
+                animator.SetFloat("weaponStance", getWeaponStance(set.m_name));
 
                 // prefabs builds up across every CreateItemSets call, so it holds the variants of
                 // all monsters processed so far.
                 prefabs.Add(cloned);
                 Debug.Log("Generated variant: " + cloned.name);
+            }
+        }
+
+        /// <summary>
+        /// The animator's weaponStance value for a set's weapon, used by both GeneratePrefabs
+        /// methods.
+        /// </summary>
+        public static float getWeaponStance(string setName)
+        {
+            switch (setName)
+            {
+                case "Sailor":
+                case "Bonebreaker":
+                case "Frozenhammer":
+                case "Splasher":
+                    return 3; //2x2m sledge
+                case "Swordmaster":
+                case "Blackblade":
+                case "Soulcalibur":
+                    return 2; //2x2m bastard sword
+                case "Executioner":
+                case "Reaper":
+                case "Reaver":
+                    return 1; //2x2m axe
+                case "Arbalist":
+                    return 4;
+                case "Assassin":
+                case "Cutthroat":
+                case "Corsair":
+                case "Savage":
+                case "Pugilist":
+                    return 5;
+                default:
+                    return 0; //1x1m
             }
         }
 
